@@ -16,8 +16,6 @@ using BackendLibrary.PlatformConfiguration;
 using BackendLibrary.UtilsFolder;
 using Frontend.Helpers;
 using Java.Lang;
-using Org.Json;
-using Org.Xmlpull.V1;
 using Exception = System.Exception;
 using String = System.String;
 

@@ -17,16 +17,11 @@ using Frontend.Customviews;
 using Frontend.Helpers;
 using Android.Content;
 using Android.Support.V4.App;
-using Android.Support.V4.Widget;
-using Android.Support.V4.View;
 using System;
-using Android.Preferences;
 using BackendLibrary.LogFolder;
 using Frontend.Fragments;
 using SupportFragment = Android.Support.V4.App.Fragment;
 using V7Toolbar = Android.Support.V7.Widget.Toolbar;
-using Android.Text;
-using Java.Util.Zip;
 
 namespace Frontend
 {

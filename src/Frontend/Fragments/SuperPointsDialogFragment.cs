@@ -8,7 +8,6 @@ using BackendLibrary;
 using BackendLibrary.Backend.Utils.Messages;
 using Android.Graphics.Drawables;
 using Android.Graphics;
-using Android.Media;
 
 using Environment = Android.OS.Environment;
 using BackendLibrary.LogFolder;

@@ -6,7 +6,6 @@ using BackendLibrary.Backend.Exceptions;
 using BackendLibrary.Backend.ModelFolder;
 using BackendLibrary.Backend.Network.Requests;
 using BackendLibrary.Backend.Network.Responses;
-using BackendLibrary.Backend.ThirdParty.Xamarin;
 using BackendLibrary.CacheFolder;
 
 namespace BackendLibrary.Backend.TasksFolder

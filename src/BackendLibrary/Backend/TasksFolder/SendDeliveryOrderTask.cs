@@ -6,7 +6,6 @@ using BackendLibrary.Backend.Network.Responses;
 using BackendLibrary.Backend.EngineFolder;
 using BackendLibrary.Backend.EngineFolder.Network;
 using BackendLibrary.Backend.Exceptions;
-using BackendLibrary.Backend.ThirdParty.Xamarin;
 
 namespace BackendLibrary.Backend.TasksFolder
 {

@@ -2,24 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BackendLibrary.Backend.EngineFolder;
-using BackendLibrary.Backend.EngineFolder.CriticalSecriction;
 using BackendLibrary.Backend.EngineFolder.Network;
 using BackendLibrary.Backend.Exceptions;
 using BackendLibrary.Backend.ModelFolder;
 using BackendLibrary.Backend.ModelFolder.Cards;
-using BackendLibrary.Backend.ModelFolder.Cards.Barcodes;
-using BackendLibrary.Backend.ModelFolder.Cards.Barcodes.BarcodeFeatures;
-using BackendLibrary.Backend.ModelFolder.Cards.Barcodes.Loyalties;
 using BackendLibrary.Backend.ModelFolder.Cards.Coupons;
-using BackendLibrary.Backend.ModelFolder.Features;
 using BackendLibrary.Backend.ModelFolder.Internal;
 using BackendLibrary.Backend.Network.Requests;
 using BackendLibrary.Backend.Network.Responses;
 using BackendLibrary.Backend.Utils.Messages;
 using BackendLibrary.LogFolder;
-using BackendLibrary.Misc;
 using BackendLibrary.SocialNetworks;
-using BCLS = BackendLibrary.CommonLib.BackendClientLogicSettings;
 
 namespace BackendLibrary.Backend.TasksFolder
 {

@@ -34,7 +34,7 @@ namespace BackendLibrary.Backend.EngineFolder.Network
             try
             {
                 var client = new RestClient();
-                client.BaseUrl = uri;
+                client.BaseUrl = new Uri(uri);
                 client.Timeout = timeoutMs;
                 // Clearing the handlers stops RestSharp from deserializing the body, so callers
                 // always get the raw bytes or content.

@@ -3,13 +3,12 @@
 
 using BackendLibrary.Backend.EngineFolder;
 using BackendLibrary.Backend.ModelFolder;
+using BackendLibrary.Backend.ModelFolder.Cards;
 using BackendLibrary.Backend.ModelFolder.Cards.Coupons;
 using BackendLibrary.Backend.TasksFolder;
 using BackendLibrary.FrontendInterface;
-using BackendLibrary.FrontendInterface.MessageTools;
-using BackendLibrary.SocialNetworks.SocialAccount;
+using BackendLibrary.SocialNetworks;
 using BackendLibrary.Utils.i18n;
-using BackendLibrary.Utils.ImageProcessing;
 
 using System;
 using System.Collections.Generic;
@@ -48,6 +47,40 @@ namespace BackendLibrary.Backend.Utils.Messages
         public readonly List<string> DeliveryOptions;
 
         public readonly int CurrentSelectedIndex;
+
+        public readonly string PositiveText;
+
+        public readonly string NegativeText;
+
+        public readonly string CheckBoxText;
+
+        public readonly string Hint;
+
+        /// <summary>
+        /// Optional parts are named arguments; a message shows a text field, check box or selection
+        /// list only when the matching argument is given.
+        /// </summary>
+        public ApplicationMessage(MessageLogicType logicType, string text, string positiveText,
+                                  PositiveButtonClick positiveButtonCallback,
+                                  NegativeButtonClick negativeButtonCallback = null, string doNotDisturbText = null,
+                                  Present presentToRedeem = null, string negativeText = null, string checkBoxText = null,
+                                  string hint = null, PayBySmsCard payBySmsCard = null, UpdateInfo updateInfo = null,
+                                  List<string> selectionList = null, int selectionIndex = 0)
+            : base(logicType, text)
+        {
+            PositiveText = positiveText;
+            PositiveButtonCallback = positiveButtonCallback;
+            NegativeButtonCallback = negativeButtonCallback;
+            DoNotDisturbText = doNotDisturbText;
+            PresentToRedeem = presentToRedeem;
+            NegativeText = negativeText;
+            CheckBoxText = checkBoxText;
+            Hint = hint;
+            PayBySmsCard = payBySmsCard;
+            UpdateInfo = updateInfo;
+            SelectionList = selectionList;
+            CurrentSelectedIndex = selectionIndex;
+        }
 
 
         /// <summary>

@@ -1,0 +1,14 @@
+using System.Xml.Linq;
+
+namespace BackendLibrary.Backend.Network.Requests
+{
+	/// <summary>
+	/// Tells the server the city selected in the model.
+	/// </summary>
+	public class ChangeCityRequest() : Request(GetMethodName())
+	{
+		public static string GetMethodName() => "change-city";
+
+		protected override XElement Build() => With(base.Build(), Attr("city-id", Model.SelectedCityId));
+	}
+}

@@ -1,0 +1,10 @@
+namespace BackendLibrary.Backend.Network.Requests
+{
+	/// <summary>
+	/// Asks for a Best2Pay payment token.
+	/// </summary>
+	public class GetBest2PayTokenRequest() : Request(GetMethodName())
+	{
+		public static string GetMethodName() => "get-best2pay-token";
+	}
+}

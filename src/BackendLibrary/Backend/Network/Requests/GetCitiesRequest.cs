@@ -1,0 +1,10 @@
+namespace BackendLibrary.Backend.Network.Requests
+{
+	/// <summary>
+	/// Asks for the cities the partner serves.
+	/// </summary>
+	public class GetCitiesRequest() : Request(GetMethodName())
+	{
+		public static string GetMethodName() => "get-cities";
+	}
+}

@@ -1,0 +1,10 @@
+namespace BackendLibrary.Backend.Network.Requests
+{
+	/// <summary>
+	/// Asks for the languages the partner offers.
+	/// </summary>
+	public class GetLanguagesRequest() : Request(GetMethodName())
+	{
+		public static string GetMethodName() => "get-languages";
+	}
+}

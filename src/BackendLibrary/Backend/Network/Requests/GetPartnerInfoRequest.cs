@@ -1,0 +1,10 @@
+namespace BackendLibrary.Backend.Network.Requests
+{
+	/// <summary>
+	/// Asks for the partner's details and profile questions.
+	/// </summary>
+	public class GetPartnerInfoRequest() : Request(GetMethodName())
+	{
+		public static string GetMethodName() => "get-partner-info";
+	}
+}

@@ -1,0 +1,10 @@
+namespace BackendLibrary.Backend.Network.Requests
+{
+	/// <summary>
+	/// Asks for the delivery menu.
+	/// </summary>
+	public class SyncMenuRequest() : Request(GetMethodName())
+	{
+		public static string GetMethodName() => "sync-menu";
+	}
+}

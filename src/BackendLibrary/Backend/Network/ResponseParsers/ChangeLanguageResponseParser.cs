@@ -1,0 +1,13 @@
+using System.Xml.Linq;
+using BackendLibrary.Backend.Network.Responses;
+
+namespace BackendLibrary.Backend.Network.ResponseParsers
+{
+	/// <summary>
+	/// Reads a "change-language" answer, which carries no data.
+	/// </summary>
+	public class ChangeLanguageResponseParser(string xml) : ResponseParser(xml)
+	{
+		protected override Response Read(XElement root) => new ChangeLanguageResponse();
+	}
+}

@@ -1,0 +1,13 @@
+using System.Xml.Linq;
+using BackendLibrary.Backend.Network.Responses;
+
+namespace BackendLibrary.Backend.Network.ResponseParsers
+{
+	/// <summary>
+	/// Reads a "request-phone-confirmation-sms-code" answer.
+	/// </summary>
+	public class PhoneConfirmationGetSmsCodeResponseParser(string xml) : ResponseParser(xml)
+	{
+		protected override Response Read(XElement root) => new PhoneConfirmationGetSmsCodeResponse { ConfirmationStatus = root.Str("status") };
+	}
+}

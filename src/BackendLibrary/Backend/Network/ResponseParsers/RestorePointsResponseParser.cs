@@ -1,0 +1,17 @@
+using System.Xml.Linq;
+using BackendLibrary.Backend.Network.Responses;
+
+namespace BackendLibrary.Backend.Network.ResponseParsers
+{
+	/// <summary>
+	/// Reads a "restore-account" answer.
+	/// </summary>
+	public class RestorePointsResponseParser(string xml) : ResponseParser(xml)
+	{
+		protected override Response Read(XElement root) => new RestorePointsResponse
+		{
+			Success = root.Bool("success"),
+			ResultText = root.Str("text")
+		};
+	}
+}

@@ -1,0 +1,17 @@
+using System.Xml.Linq;
+using BackendLibrary.Backend.Network.Responses;
+
+namespace BackendLibrary.Backend.Network.ResponseParsers
+{
+	/// <summary>
+	/// Reads a "submit-form" answer.
+	/// </summary>
+	public class SubmitFormResponseParser(string xml) : ResponseParser(xml)
+	{
+		protected override Response Read(XElement root) => new SubmitFormResponse
+		{
+			Success = root.Bool("success"),
+			ResultText = root.Str("text")
+		};
+	}
+}

@@ -1,0 +1,48 @@
+using System;
+using BackendLibrary.Backend.EngineFolder;
+using BackendLibrary.Backend.EngineFolder.Network;
+using BackendLibrary.Backend.Exceptions;
+using BackendLibrary.Backend.Network.Requests;
+using BackendLibrary.Backend.Network.Responses;
+
+namespace BackendLibrary.Backend.TasksFolder
+{
+	/// <summary>
+	/// Sends the model's city to the server. Outside the launch, a sync and the menu follow and the
+	/// main screen is refreshed.
+	/// </summary>
+	public class ChangeCityTask : Task
+	{
+		public ChangeCityTask(bool isNecessaryTask, Action successContinuationAction = null, Action failContinuationAction = null)
+			: base("ChangeCityTask", isNecessaryTask, successContinuationAction, failContinuationAction)
+		{
+			SuccessContinuationAction += () =>
+			{
+				if (!IsNecessaryTask)
+				{
+					Engine.ScheduleUberSync();
+					Engine.ScheduleTask(new RefreshMainScreenTask());
+				}
+			};
+		}
+
+		public override void ExecuteTask()
+		{
+			string request = new ChangeCityRequest().GenerateRequestAndCatchExceptions();
+			if (string.IsNullOrWhiteSpace(request))
+			{
+				throw new LpEmptyRequestException();
+			}
+			Response response = ServerRequester.SendPostRequest(request, ChangeCityRequest.GetMethodName()).Result;
+			if (response == null)
+			{
+				throw new LpNoResponseException();
+			}
+			// The change-city answer carries no data: it is a plain Response.
+			if (response.GetType() != typeof(Response))
+			{
+				throw new LpUnexpectedResponseException(response);
+			}
+		}
+	}
+}
