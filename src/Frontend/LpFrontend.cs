@@ -47,10 +47,10 @@ namespace Frontend
         public static string ActiveActivity { get; set; }
 
         /// <summary>
-        /// True from the moment the app itself opens a screen or sends an outside intent until
-        /// the next activity resumes, so leaving the current screen does not close the app.
+        /// True from the moment the app opens one of its own screens until the next activity
+        /// resumes, so leaving the current screen for it does not close the app.
         /// </summary>
-        internal static bool IsLeavingByApp { get; set; }
+        internal static bool IsOpeningOwnScreen { get; set; }
 
         public static string GetTextForLoggingTasks(Activity activity, string text)
         {
@@ -91,11 +91,11 @@ namespace Frontend
         }
 
         /// <summary>
-        /// Starts an activity of the app or an outside intent from the current context.
+        /// Starts an activity of the app (ownScreen) or an outside intent from the current context.
         /// </summary>
-        private static void Launch(Intent intent)
+        private static void Launch(Intent intent, bool ownScreen = false)
         {
-            IsLeavingByApp = true;
+            IsOpeningOwnScreen |= ownScreen;
             if (!(Context is Activity))
             {
                 intent.AddFlags(ActivityFlags.NewTask);
@@ -109,7 +109,7 @@ namespace Frontend
             {
                 Intent intent = new Intent(Context, typeof(MainScreenActivity));
                 intent.AddFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);
-                Launch(intent);
+                Launch(intent, true);
             });
         }
 
@@ -131,7 +131,7 @@ namespace Frontend
                 Intent intent = new Intent(Context, typeof(StartActivity));
                 intent.PutExtra(FLAG_EXIT_APPLICATION, true);
                 intent.AddFlags(ActivityFlags.ClearTop);
-                Launch(intent);
+                Launch(intent, true);
                 current?.Finish();
             });
         }
@@ -214,6 +214,7 @@ namespace Frontend
         /// </summary>
         public void ShowDeliveryOrderFormScreen(List<Question> questions, string formText)
         {
+            questions = questions ?? new List<Question>();
             new MessageDialog(formText, I18N.OK, answers =>
             {
                 lock (Model.Lock)

@@ -27,7 +27,7 @@ namespace Frontend.Activities
         /// </summary>
         protected bool PreventQuitingOnMinimazeDailogIsShowingNow
         {
-            get { return MessageDialog.IsAnyShowing || LpFrontend.IsLeavingByApp; }
+            get { return MessageDialog.IsAnyShowing || LpFrontend.IsOpeningOwnScreen; }
         }
 
         public override void SetContentView(int layoutResID)
@@ -42,7 +42,8 @@ namespace Frontend.Activities
             base.OnResume();
             LpFrontend.Context = this;
             LpFrontend.ActiveActivity = GetType().Namespace.ToLower() + "." + GetType().Name;
-            LpFrontend.IsLeavingByApp = false;
+            LpFrontend.IsOpeningOwnScreen = false;
+            MessageDialog.MoveOpenDialogsTo(this);
             if (_showPointsAction && SupportActionBar != null && Engine.Instance?.Model != null)
             {
                 lock (Model.Lock)

@@ -96,7 +96,6 @@ namespace Frontend.Activities
             intent.PutExtra(LpFrontend.CARD_ID, _bonusCardId);
             intent.PutExtra(LpFrontend.SUM_INPUT_ACTIVITY_TEXT, _bonusCardTitle);
             intent.PutExtra(LpFrontend.SUM_INPUT_ACTIVITY_DOT, true);
-            LpFrontend.IsLeavingByApp = true;
             StartActivity(intent);
         }
     }

@@ -34,7 +34,7 @@ namespace Frontend.Helpers
                 }
                 catch (Exception exception)
                 {
-                    LpLogger.LOG_W("Font " + fontName + " not found, using the default", exception);
+                    LpLogger.LOG_W("Font " + fontName + " not found, using the default: " + exception.Message);
                 }
                 typeface = typeface ?? Typeface.Default;
                 _typefaces[fontName] = typeface;

@@ -37,6 +37,7 @@ namespace Frontend.Helpers
         private RatingBar _ratingBar;
         private int _selectedIndex;
         private AlertDialog _dialog;
+        private Context _owner;
 
         /// <summary>
         /// The view of a message: each button runs the message's callback, then tells the backend
@@ -46,21 +47,19 @@ namespace Frontend.Helpers
         {
             _message = message;
             _text = message.Text;
-            ApplicationMessage applicationMessage = message as ApplicationMessage;
+            _positiveText = I18N.OK;
+            _fieldHints = new string[0];
             ServerMessage serverMessage = message as ServerMessage;
             if (serverMessage != null)
             {
-                _positiveText = I18N.OK;
                 _onPositive = serverMessage.OkButtonClicked;
-                _fieldHints = new string[0];
                 return;
             }
             _onPositive = () => message.PositiveButtonCallback?.Invoke();
             _onNegative = () => message.NegativeButtonCallback?.Invoke();
+            ApplicationMessage applicationMessage = message as ApplicationMessage;
             if (applicationMessage == null)
             {
-                _positiveText = I18N.OK;
-                _fieldHints = new string[0];
                 return;
             }
             _positiveText = applicationMessage.PositiveText;
@@ -110,14 +109,62 @@ namespace Frontend.Helpers
             _openDialogs.Clear();
         }
 
+        /// <summary>
+        /// Shows the dialog on the UI thread; a message that cannot be shown is ended at once.
+        /// </summary>
+        /// <summary>
+        /// Moves the dialogs open over other screens to the activity just resumed, keeping what
+        /// was typed, checked and rated.
+        /// </summary>
+        public static void MoveOpenDialogsTo(Context activity)
+        {
+            foreach (MessageDialog dialog in _openDialogs.Where(open => open._owner != activity).ToList())
+            {
+                List<string> texts = dialog._fields.Select(field => field.Text).ToList();
+                bool isChecked = dialog.GetCheckBoxState();
+                float rating = dialog._ratingBar?.Rating ?? 0;
+                dialog._dialog.Dismiss();
+                dialog.Show();
+                for (int i = 0; i < texts.Count; i++)
+                {
+                    dialog._fields[i].Text = texts[i];
+                }
+                if (dialog._checkBox != null)
+                {
+                    dialog._checkBox.Checked = isChecked;
+                }
+                if (dialog._ratingBar != null)
+                {
+                    dialog._ratingBar.Rating = rating;
+                }
+            }
+        }
+
         public void ShowMessage()
         {
-            LpFrontend.RunOnUi(Show);
+            LpFrontend.RunOnUi(() =>
+            {
+                try
+                {
+                    Show();
+                }
+                catch (Exception exception)
+                {
+                    LpLogger.LOG_E("Cannot show the dialog", exception);
+                    _openDialogs.Remove(this);
+                    if (_message != null)
+                    {
+                        LpBackend.Instance.OnMessageEndShowing(_message.Id);
+                    }
+                }
+            });
         }
 
         private void Show()
         {
             Context context = LpFrontend.Context;
+            _owner = context;
+            _fields.Clear();
             AlertDialog.Builder builder = new AlertDialog.Builder(context);
             builder.SetCancelable(false);
             LinearLayout fields = new LinearLayout(context) { Orientation = Orientation.Vertical };
@@ -158,7 +205,10 @@ namespace Frontend.Helpers
                 builder.SetNegativeButton(_negativeText, (sender, args) => OnButton(_onNegative));
             }
             _dialog = builder.Create();
-            _openDialogs.Add(this);
+            if (!_openDialogs.Contains(this))
+            {
+                _openDialogs.Add(this);
+            }
             _dialog.Show();
         }
 
