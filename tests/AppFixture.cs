@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Threading;
+using BackendLibrary.Backend.EngineFolder;
+using BackendLibrary.Backend.TasksFolder;
 using Device;
 using LpServer;
 using Xunit;
@@ -42,19 +45,34 @@ namespace Tests
 			return phone;
 		}
 
-		/// <summary>First launch through language and city to the main screen, declining the asks.</summary>
+		/// <summary>First launch: first language and city, no restore, no promo code, to the main screen.</summary>
 		public static Phone StartToMainScreen(string home = null)
 		{
 			Phone phone = StartPhone(home);
-			foreach (string line in new[] { "select 0", "tap Continue", "select 0", "tap Continue", "tap Cancel", "tap I have no code" })
+			foreach (string line in new[] { "tap Continue", "tap Continue", "tap Cancel", "tap I have no code" })
 			{
-				if (phone.Screen().Contains("activity Frontend.Activities.MainScreenActivity\n") && !phone.Screen().Contains("dialog"))
-				{
-					break;
-				}
 				phone.Execute(line);
 			}
+			Assert.StartsWith("activity Frontend.Activities.MainScreenActivity", phone.Screen());
 			return phone;
+		}
+
+		/// <summary>
+		/// Schedules a task on the running engine, waits for it to end and for the phone to settle;
+		/// returns true when it succeeded, false when it failed.
+		/// </summary>
+		public static bool RunTask(Phone phone, Task task)
+		{
+			var done = new ManualResetEventSlim();
+			bool succeeded = false;
+			Action success = task.SuccessContinuationAction;
+			Action fail = task.FailContinuationAction;
+			task.SuccessContinuationAction = () => { succeeded = true; success?.Invoke(); done.Set(); };
+			task.FailContinuationAction = () => { fail?.Invoke(); done.Set(); };
+			Engine.ScheduleTask(task);
+			Assert.True(done.Wait(TimeSpan.FromSeconds(60)), "task did not end: " + task);
+			phone.Execute("screen");
+			return succeeded;
 		}
 	}
 }
