@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using System.Threading;
+using BackendLibrary;
 using BackendLibrary.Backend.EngineFolder;
 using BackendLibrary.Backend.TasksFolder;
+using BackendLibrary.Utils.i18n;
 using Device;
 using LpServer;
 using Xunit;
@@ -27,10 +29,18 @@ namespace Tests
 
 		public static LpServerHost Server => _server.Value;
 
-		/// <summary>A fresh, empty data folder made the app's HOME.</summary>
+		/// <summary>
+		/// A fresh, empty data folder made the app's HOME, after the previous test's app is closed
+		/// (so it saves into its own folder) and its loaded texts are dropped.
+		/// </summary>
 		public static string NewHome()
 		{
 			_ = Server;
+			if (LpBackend.Instance != null && LpBackend.IsEngineRunning())
+			{
+				LpBackend.Instance.OnApplicationClosed();
+			}
+			I18N.SetTextSource(null);
 			string home = Path.Combine(Path.GetTempPath(), "lp-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(home, "Documents"));
 			Environment.SetEnvironmentVariable("HOME", home);
@@ -49,12 +59,30 @@ namespace Tests
 		public static Phone StartToMainScreen(string home = null)
 		{
 			Phone phone = StartPhone(home);
-			foreach (string line in new[] { "tap Continue", "tap Continue", "tap Cancel", "tap I have no code" })
+			foreach (string button in new[] { "Continue", "Continue", "Cancel", "I have no code" })
 			{
-				phone.Execute(line);
+				WaitFor(phone, "[" + button + "]");
+				phone.Execute("tap " + button);
 			}
-			Assert.StartsWith("activity Frontend.Activities.MainScreenActivity", phone.Screen());
+			WaitFor(phone, "bonusCardButton");
 			return phone;
+		}
+
+		/// <summary>
+		/// Waits until the phone's screen shows the text (the engine's worker may still be talking to
+		/// the server when the UI settles) and returns the screen.
+		/// </summary>
+		public static string WaitFor(Phone phone, string text, int seconds = 30)
+		{
+			DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+			string screen = phone.Screen();
+			while (!screen.Contains(text) && DateTime.UtcNow < end)
+			{
+				Thread.Sleep(100);
+				screen = phone.Execute("screen");
+			}
+			Assert.Contains(text, screen);
+			return screen;
 		}
 
 		/// <summary>

@@ -15,7 +15,7 @@ namespace LpServer
 	/// <summary>The loyalty server stand-in, usable in-process by tests; Stop (or Dispose) frees the port.</summary>
 	public sealed class LpServerHost : IDisposable
 	{
-		private readonly HttpListener _listener = new HttpListener();
+		private HttpListener _listener;
 		private readonly LpService _service;
 		private Thread _thread;
 		private volatile bool _running;
@@ -32,7 +32,6 @@ namespace LpServer
 			}
 			BaseUrl = "http://127.0.0.1:" + port;
 			_service = new LpService(dataFile ?? Path.Combine(AppContext.BaseDirectory, "partner.xml"), BaseUrl);
-			_listener.Prefixes.Add(BaseUrl + "/");
 		}
 
 		/// <summary>"http://127.0.0.1:PORT", without a trailing slash.</summary>
@@ -52,6 +51,9 @@ namespace LpServer
 
 		public void Start()
 		{
+			// A closed HttpListener cannot start again: each Start takes a new one, so Stop then Start works.
+			_listener = new HttpListener();
+			_listener.Prefixes.Add(BaseUrl + "/");
 			_listener.Start();
 			_running = true;
 			_thread = new Thread(Listen) { IsBackground = true, Name = "LpServer" };
@@ -61,7 +63,7 @@ namespace LpServer
 		public void Stop()
 		{
 			_running = false;
-			_listener.Close();
+			_listener?.Close();
 			_thread?.Join();
 			_thread = null;
 		}

@@ -44,6 +44,7 @@ namespace Frontend.Activities
             LpFrontend.ActiveActivity = GetType().Namespace.ToLower() + "." + GetType().Name;
             LpFrontend.IsOpeningOwnScreen = false;
             MessageDialog.MoveOpenDialogsTo(this);
+            Fragments.SuperPointsDialogFragment.MoveOpenDialogTo(this);
             if (_showPointsAction && SupportActionBar != null && Engine.Instance?.Model != null)
             {
                 lock (Model.Lock)
@@ -59,6 +60,7 @@ namespace Frontend.Activities
         protected void CancellUnwatchedNotifications()
         {
             MessageDialog.DismissAll();
+            Fragments.SuperPointsDialogFragment.MoveOpenDialogTo(null);
         }
 
         /// <summary>

@@ -64,6 +64,8 @@ namespace Frontend.Activities
                     Log.Error("[IPL]", "FlagStartApplication ");
                     Intent.RemoveExtra(LpFrontend.FLAG_START_APPLICATION);
                     CancellUnwatchedNotifications();
+                    // A new launch: the main screen of an earlier run must not make OnResume close this screen.
+                    LpFrontend.ActiveActivity = null;
 
                     LpBackend.Instance.OnApplicationStarted();
                 }

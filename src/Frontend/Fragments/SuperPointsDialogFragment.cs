@@ -25,6 +25,12 @@ namespace Frontend.Fragments
 
         ServerMessage _message;
 
+        /// <summary>
+        /// The points dialog on screen; a screen that resumes over its activity takes it over.
+        /// </summary>
+        private static SuperPointsDialogFragment _open;
+        private bool _moved;
+
         public SuperPointsDialogFragment()
         {
         }
@@ -59,6 +65,7 @@ namespace Frontend.Fragments
                 SetStyle(DialogFragment.StyleNoTitle, Android.Resource.Style.ThemeBlackNoTitleBar);
 
                 LpBackend.Instance.OnMessageStartShowing(_message.Id);
+                _open = this;
             }
             catch (Exception exception)
             {
@@ -78,7 +85,34 @@ namespace Frontend.Fragments
 
             // _message is null here if OnCreate failed. OnMessageEndShowing can also run twice,
             // once from the exit animation and once from the dismiss.
-            LpBackend.Instance.OnMessageEndShowing(_message.Id);
+            if (_open == this)
+            {
+                _open = null;
+            }
+            if (!_moved)
+            {
+                LpBackend.Instance.OnMessageEndShowing(_message.Id);
+            }
+        }
+
+        /// <summary>
+        /// A points dialog opened on another screen (such as the loading screen) would stay behind
+        /// the resumed one and block later messages, so it is shown again over the resumed one;
+        /// null (a new launch) only closes it.
+        /// </summary>
+        internal static void MoveOpenDialogTo(FragmentActivity activity)
+        {
+            SuperPointsDialogFragment open = _open;
+            if (open != null && open.Activity != activity)
+            {
+                open._moved = true;
+                open.Dismiss();
+                _open = null;
+                if (activity != null)
+                {
+                    NewInstance(open._message.Id).ShowMessage();
+                }
+            }
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
