@@ -20,15 +20,6 @@ namespace Tests
 	/// <summary>Rules the app's jobs rest on: wire encoding, response checks, wipe, model, selection messages, launch failure.</summary>
 	public class BackendRulesTests
 	{
-		/// <summary>Closes an earlier test's app while HOME is still its folder, so it saves nothing into this test's.</summary>
-		public BackendRulesTests()
-		{
-			if (LpBackend.IsEngineRunning())
-			{
-				LpBackend.Instance.OnApplicationClosed();
-			}
-		}
-
 		[Fact]
 		public void WireEncodingRoundTripsAndServerReadsIt()
 		{
@@ -120,31 +111,23 @@ namespace Tests
 		public void SelectMessagesPreselectAndReportTheChosenId()
 		{
 			var phone = AppFixture.StartPhone();
-			try
+			Assert.Contains("item 0 \"English\" (selected)", phone.Screen());
+			phone.Execute("select 1");
+			phone.Execute("tap Continue");
+			Assert.Equal(2, Engine.Instance.Model.SelectedLanguageId);
+			foreach (string button in new[] { "Continue", "Отмена", "У меня нет кода" })
 			{
-				Assert.Contains("item 0 \"English\" (selected)", phone.Screen());
-				phone.Execute("select 1");
-				phone.Execute("tap Continue");
-				Assert.Equal(2, Engine.Instance.Model.SelectedLanguageId);
-				foreach (string line in new[] { "tap Continue", "tap Отмена", "tap У меня нет кода" })
-				{
-					phone.Execute(line);
-				}
-				Assert.StartsWith("activity Frontend.Activities.MainScreenActivity", phone.Screen());
+				AppFixture.WaitFor(phone, "[" + button + "]");
+				phone.Execute("tap " + button);
+			}
+			AppFixture.WaitFor(phone, "bonusCardButton");
 
-				Engine.Instance.Model.SelectedCityId = 2;
-				ApplicationMessage.CreateSelectCityMessage("Where are you?", Engine.Instance.Model.Cities, "OK", "Cancel", () => { });
-				Assert.Contains("item 1 \"Saint Petersburg\" (selected)", phone.Execute("screen"));
-				phone.Execute("select 0");
-				phone.Execute("tap OK");
-				Assert.Equal(1, Engine.Instance.Model.SelectedCityId);
-			}
-			finally
-			{
-				// The chosen language's texts stay loaded in the process: later launches must start in English.
-				LpBackend.Instance.OnApplicationClosed();
-				I18N.SetTextSource(null);
-			}
+			Engine.Instance.Model.SelectedCityId = 2;
+			ApplicationMessage.CreateSelectCityMessage("Where are you?", Engine.Instance.Model.Cities, "OK", "Cancel", () => { });
+			Assert.Contains("item 1 \"Saint Petersburg\" (selected)", phone.Execute("screen"));
+			phone.Execute("select 0");
+			phone.Execute("tap OK");
+			Assert.Equal(1, Engine.Instance.Model.SelectedCityId);
 		}
 
 		[Fact]

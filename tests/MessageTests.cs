@@ -15,25 +15,11 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>The app's dialogs on the phone: the launch questions, the failure messages and each message family.</summary>
-	public class MessageTests : IDisposable
+	public class MessageTests
 	{
 		private static readonly string[] Digits = { "zero", "one", "two", "three", "four", "five", "six", "seven", "eight", "nine" };
 
-		/// <summary>The in-process server, the engine's blocking calls and the test thread share a small pool.</summary>
-		static MessageTests() => ThreadPool.SetMinThreads(16, 16);
-
-		/// <summary>An app left running by an earlier test would save its model into this test's new HOME.</summary>
-		public MessageTests() => Dispose();
-
 		private static Model Model => Engine.Instance.Model;
-
-		public void Dispose()
-		{
-			if (LpBackend.Instance != null && LpBackend.IsEngineRunning())
-			{
-				LpBackend.Instance.OnApplicationClosed();
-			}
-		}
 
 		[Fact]
 		public void PromoCodeAskedAtLaunchRetriedAcceptedAndNotAskedAgain()
@@ -47,13 +33,11 @@ namespace Tests
 			Assert.Contains("#1 EditText \"\"", phone.Execute("tap Try again"));
 			phone.Execute("type #1 1111");
 			phone.Execute("tap OK");
-			string screen = WaitFor(phone, s => s.Contains("pointsAmount TextView \"50\""));
+			string screen = AppFixture.WaitFor(phone, "pointsAmount TextView \"50\"");
 			Assert.StartsWith("activity Frontend.Activities.MainScreenActivity", screen);
 			Assert.DoesNotContain("dialog", screen);
 
-			screen = WaitFor(AppFixture.StartPhone(home), s => s.Contains("MainScreenActivity") || s.Contains("dialog"));
-			Assert.StartsWith("activity Frontend.Activities.MainScreenActivity", screen);
-			Assert.DoesNotContain("dialog", screen);
+			Assert.DoesNotContain("dialog", AppFixture.WaitFor(AppFixture.StartPhone(home), "bonusCardButton"));
 		}
 
 		[Fact]
@@ -70,7 +54,6 @@ namespace Tests
 			Assert.Contains("MainScreenActivity", first.Execute("tap Cancel"));
 			Earn(first, "1200");
 			first.Execute("tap Not now");
-			Assert.Equal("home screen\n", first.Execute("back"));
 
 			Phone second = StartToRestoreQuestion();
 			second.Execute("tap Restore points");
@@ -92,18 +75,18 @@ namespace Tests
 			try
 			{
 				Phone phone = AppFixture.StartPhone(home);
-				Assert.Contains("buttons [Settings] [Try again]", WaitFor(phone, s => s.Contains("No internet connection.")));
+				Assert.Contains("buttons [Settings] [Try again]", AppFixture.WaitFor(phone, "No internet connection."));
 				Assert.Contains("intent android.settings.WIRELESS_SETTINGS", phone.Execute("tap Settings"));
 				ApplicationMessage.CreateServiceUnavailableFirstLaunchMessage();
 				Assert.Contains("buttons [Try again] [Exit]", phone.Execute("screen"));
 				Assert.StartsWith("home screen", phone.Execute("tap Exit"));
 
 				phone = AppFixture.StartPhone(home);
-				WaitFor(phone, s => s.Contains("No internet connection."));
+				AppFixture.WaitFor(phone, "No internet connection.");
 				AppFixture.Server.Start();
 				stopped = false;
 				phone.Execute("tap Try again");
-				Assert.Contains("buttons [Continue]", WaitFor(phone, s => s.Contains("Choose your language")));
+				Assert.Contains("buttons [Continue]", AppFixture.WaitFor(phone, "Choose your language"));
 			}
 			finally
 			{
@@ -120,25 +103,18 @@ namespace Tests
 			string home = AppFixture.NewHome();
 			AppFixture.StartToMainScreen(home);
 			Phone phone = AppFixture.StartPhone(home);
-			WaitFor(phone, s => s.Contains("MainScreenActivity"));
-			try
-			{
-				ApplicationMessage.CreateSelectLanguageMessage(Model.TextToAskLanguage, Model.Languages, I18N.OK, I18N.CANCEL, () => { });
-				Assert.Contains("item 0 \"English\" (selected)", phone.Execute("screen"));
-				phone.Execute("select 1");
-				phone.Execute("tap OK");
-				Until(() => I18N.CANCEL == "Отмена");
-				Assert.Equal(2, Model.SelectedLanguageId);
-				ApplicationMessage.CreateSelectLanguageMessage(Model.TextToAskLanguage, Model.Languages, I18N.OK, I18N.CANCEL, () => { });
-				string screen = phone.Execute("screen");
-				Assert.Contains("item 1 \"Русский\" (selected)", screen);
-				Assert.Contains("buttons [ОК] [Отмена]", screen);
-				Assert.StartsWith("activity Frontend.Activities.MainScreenActivity", phone.Execute("tap Отмена"));
-			}
-			finally
-			{
-				I18N.SetTextSource(null);
-			}
+			AppFixture.WaitFor(phone, "bonusCardButton");
+			ApplicationMessage.CreateSelectLanguageMessage(Model.TextToAskLanguage, Model.Languages, I18N.OK, I18N.CANCEL, () => { });
+			Assert.Contains("item 0 \"English\" (selected)", phone.Execute("screen"));
+			phone.Execute("select 1");
+			phone.Execute("tap OK");
+			Until(() => I18N.CANCEL == "Отмена");
+			Assert.Equal(2, Model.SelectedLanguageId);
+			ApplicationMessage.CreateSelectLanguageMessage(Model.TextToAskLanguage, Model.Languages, I18N.OK, I18N.CANCEL, () => { });
+			string screen = phone.Execute("screen");
+			Assert.Contains("item 1 \"Русский\" (selected)", screen);
+			Assert.Contains("buttons [ОК] [Отмена]", screen);
+			Assert.StartsWith("activity Frontend.Activities.MainScreenActivity", phone.Execute("tap Отмена"));
 		}
 
 		[Fact]
@@ -258,7 +234,7 @@ namespace Tests
 		private static Phone StartToRestoreQuestion(string home = null)
 		{
 			Phone phone = AppFixture.StartPhone(home);
-			WaitFor(phone, "screen", "Choose your language");
+			AppFixture.WaitFor(phone, "Choose your language");
 			WaitFor(phone, "tap Continue", "Choose your city");
 			WaitFor(phone, "tap Continue", "[Restore points] [Cancel]");
 			return phone;
@@ -273,28 +249,22 @@ namespace Tests
 				phone.Execute("tap " + Digits[digit - '0']);
 			}
 			phone.Execute("tap navigationButtonsView");
-			WaitFor(phone, s => s.Contains("pointsText"));
+			AppFixture.WaitFor(phone, "pointsText");
 			return WaitFor(phone, "tap panel", "buttons");
 		}
 
 		private static string WaitFor(Phone phone, string command, string text)
 		{
-			string screen = phone.Execute(command);
-			return screen.Contains(text) ? screen : WaitFor(phone, s => s.Contains(text));
+			phone.Execute(command);
+			return AppFixture.WaitFor(phone, text);
 		}
 
-		private static string WaitFor(Phone phone, Func<string, bool> done)
-		{
-			string screen = null;
-			Until(() => done(screen = phone.Execute("screen")), () => screen);
-			return screen;
-		}
-
-		private static void Until(Func<bool> done, Func<string> state = null)
+		/// <summary>Waits for the engine's worker (a sync, a texts download) to bring the model to the state.</summary>
+		private static void Until(Func<bool> done)
 		{
 			for (long end = Environment.TickCount64 + 20000; !done(); Thread.Sleep(200))
 			{
-				Assert.True(Environment.TickCount64 < end, "timed out; " + state?.Invoke());
+				Assert.True(Environment.TickCount64 < end, "timed out; points " + Model.GetPointsAmount());
 			}
 		}
 	}

@@ -11,15 +11,6 @@ namespace Tests
 	/// <summary>The app's screens driven through the phone as a user would.</summary>
 	public class ScreenTests
 	{
-		/// <summary>Closes an earlier test's app while HOME is still its folder, so it saves nothing into this test's.</summary>
-		public ScreenTests()
-		{
-			if (LpBackend.IsEngineRunning())
-			{
-				LpBackend.Instance.OnApplicationClosed();
-			}
-		}
-
 		private const string Main = "activity Frontend.Activities.MainScreenActivity";
 
 		private static string Sum(string screen) => Regex.Match(screen, "inputSumView TextView \"([^\"]*)\"").Groups[1].Value;

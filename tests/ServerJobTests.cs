@@ -135,12 +135,8 @@ namespace Tests
 			AppFixture.WaitFor(phone, "pointsAmount TextView \"100\"");
 			Assert.True(Model.DoNotAskUserAboutPromoCodeAnymore);
 
-			string retry = "<response type=\"check-promo-code\" result=\"retry\" text=\"Digits only, please.\"/>";
-			WithServerAnswering(200, LpServerHost.Encode(retry), () =>
-			{
-				LpBackend.Instance.OnClickedOkButtonOnPromoCodeEnteringMessagebox("5");
-				Assert.Contains("Try again", AppFixture.WaitFor(phone, "Digits only, please."));
-			});
+			LpBackend.Instance.OnClickedOkButtonOnPromoCodeEnteringMessagebox("55");
+			Assert.Contains("Try again", AppFixture.WaitFor(phone, "A promo code has 4 or 6 digits."));
 			phone.Execute("tap Cancel");
 
 			LpBackend.Instance.OnClickedOkButtonOnPromoCodeEnteringMessagebox("2024");

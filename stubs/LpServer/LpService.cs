@@ -282,7 +282,9 @@ namespace LpServer
 		{
 			points = 0;
 			code = (code ?? "").Trim();
-			if (code.Length == 0 || !code.All(ch => ch >= '0' && ch <= '9'))
+			// Malformed: not digits, or of a length that neither a partner code nor an invite code has.
+			if (code.Length == 0 || !code.All(ch => ch >= '0' && ch <= '9')
+				|| (code.Length != 6 && _data.Element("promo-codes").Elements().All(e => ((string)e.Attribute("code")).Length != code.Length)))
 			{
 				return "retry";
 			}
