@@ -21,6 +21,8 @@ namespace Tests
 	{
 		private static readonly Lazy<LpServerHost> _server = new Lazy<LpServerHost>(() =>
 		{
+			// The engine blocks a worker on each request; on a 2-core machine the pool would grow slowly.
+			ThreadPool.SetMinThreads(16, 16);
 			var host = new LpServerHost(0);
 			host.Start();
 			Environment.SetEnvironmentVariable("LP_SERVER_URL", host.BaseUrl);

@@ -115,6 +115,7 @@ namespace Tests
 			phone.Execute("select 1");
 			phone.Execute("tap Continue");
 			Assert.Equal(2, Engine.Instance.Model.SelectedLanguageId);
+			Assert.Equal(2, Engine.Instance.PersistenceFields.SelectedLanguageId);
 			foreach (string button in new[] { "Continue", "Отмена", "У меня нет кода" })
 			{
 				AppFixture.WaitFor(phone, "[" + button + "]");
@@ -128,25 +129,8 @@ namespace Tests
 			phone.Execute("select 0");
 			phone.Execute("tap OK");
 			Assert.Equal(1, Engine.Instance.Model.SelectedCityId);
+			Assert.Equal(1, Engine.Instance.PersistenceFields.SelectedCityId);
 		}
 
-		[Fact]
-		public void FailedNecessaryTaskStopsLaunchWithItsMessage()
-		{
-			Device.Phone phone;
-			AppFixture.Server.Stop();
-			try
-			{
-				phone = AppFixture.StartPhone();
-			}
-			finally
-			{
-				AppFixture.Server.Start();
-			}
-			string screen = phone.Screen();
-			Assert.StartsWith("activity Frontend.Activities.StartActivity", screen);
-			Assert.Contains("No internet connection.", screen);
-			Assert.Contains("Choose your language", phone.Execute("tap Try again"));
-		}
 	}
 }

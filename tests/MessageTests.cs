@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using BackendLibrary;
+using BackendLibrary.CacheFolder;
 using BackendLibrary.Backend.EngineFolder;
 using BackendLibrary.Backend.ModelFolder;
 using BackendLibrary.Backend.ModelFolder.Cards.Coupons;
@@ -110,6 +112,7 @@ namespace Tests
 			phone.Execute("tap OK");
 			Until(() => I18N.CANCEL == "Отмена");
 			Assert.Equal(2, Model.SelectedLanguageId);
+			Assert.True(File.Exists(CachePaths.GetPath("texts_" + Model.TextsVersion + ".json")));
 			ApplicationMessage.CreateSelectLanguageMessage(Model.TextToAskLanguage, Model.Languages, I18N.OK, I18N.CANCEL, () => { });
 			string screen = phone.Execute("screen");
 			Assert.Contains("item 1 \"Русский\" (selected)", screen);
@@ -162,7 +165,7 @@ namespace Tests
 			phone.Execute("start SumInputActivity CARD_ID=" + Model.PayWithPointsCard.Id + " SUM_INPUT_ACTIVITY_TEXT=Pay");
 			phone.Execute("tap four");
 			phone.Execute("tap zero");
-			Assert.Contains("buttons [Continue] [Cancel]", phone.Execute("tap navigationButtonsView"));
+			Assert.Contains("buttons [Continue] [Cancel]", phone.Execute("tap Next"));
 			Assert.StartsWith("activity Frontend.Activities.MainScreenActivity", phone.Execute("tap Continue"));
 			Until(() => Model.GetPointsAmount() == 60);
 
@@ -248,7 +251,7 @@ namespace Tests
 			{
 				phone.Execute("tap " + Digits[digit - '0']);
 			}
-			phone.Execute("tap navigationButtonsView");
+			phone.Execute("tap Next");
 			AppFixture.WaitFor(phone, "pointsText");
 			return WaitFor(phone, "tap panel", "buttons");
 		}

@@ -40,6 +40,8 @@ namespace Tests
 			Assert.Contains("TextView \"Tell us about you\"", screen);
 			Assert.Contains("bonusCardButton Button \"Bonus card\"", screen);
 			string clientId = Engine.Instance.Model.ClientId;
+			Assert.False(string.IsNullOrEmpty(clientId));
+			Assert.True(Engine.Instance.Model.PublicId > 0);
 			phone.Execute("back");
 
 			screen = AppFixture.StartPhone(home).Screen();
@@ -76,7 +78,7 @@ namespace Tests
 			Assert.Equal("12345678", Sum(phone.Execute("tap dot")));
 			Assert.Equal("1234567", Sum(phone.Execute("tap backspaceButtonIcon")));
 
-			screen = phone.Execute("tap navigationButtonsView");
+			screen = phone.Execute("tap Next");
 			Assert.StartsWith(Main, screen);
 			Assert.Contains("pointsAmount TextView \"123456\"", screen);
 		}
@@ -85,7 +87,7 @@ namespace Tests
 		public void SuperPointsDialogShowsUntilTapped()
 		{
 			string home = AppFixture.NewHome();
-			Phone phone = EnterSum(home, "one", "zero", "zero", "zero", "navigationButtonsView");
+			Phone phone = EnterSum(home, "one", "zero", "zero", "zero", "Next");
 			string screen = phone.Screen();
 			Assert.Contains("pointsValue TextView \"+100 \"", screen);
 			Assert.Contains("pointsText TextView \"Thank you for your purchase! 100 points credited.\"", screen);

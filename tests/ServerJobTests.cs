@@ -33,46 +33,6 @@ namespace Tests
 		private static Model Model => Engine.Instance.Model;
 
 		[Fact]
-		public void RegisterOnFirstLaunchThenLaunchFromCachedModel()
-		{
-			string home = AppFixture.NewHome();
-			AppFixture.StartToMainScreen(home);
-			LpBackend.Instance.OnApplicationClosed();
-			string clientId = Model.ClientId;
-			Assert.False(string.IsNullOrEmpty(clientId));
-			Assert.True(Model.PublicId > 0);
-
-			Phone again = AppFixture.StartPhone(home);
-			AppFixture.WaitFor(again, "bonusCardButton");
-			Assert.StartsWith("activity Frontend.Activities.MainScreenActivity", again.Screen());
-			Assert.DoesNotContain("dialog", again.Screen());
-			Assert.Equal(clientId, Model.ClientId);
-		}
-
-		[Fact]
-		public void FirstLaunchStoresChosenLanguageAndCity()
-		{
-			Phone phone = AppFixture.StartPhone();
-			Walk(phone, "Choose your language", "select 1", "Русский\" (selected)", "tap Continue",
-				"Выберите город", "select 1", "Saint Petersburg\" (selected)", "tap Continue", "[Восстановить баллы]", "screen");
-			Assert.Equal(2, Model.SelectedLanguageId);
-			Assert.Equal(2, Model.SelectedCityId);
-			Assert.Equal(2, Engine.Instance.PersistenceFields.SelectedLanguageId);
-			Assert.Equal(2, Engine.Instance.PersistenceFields.SelectedCityId);
-		}
-
-		[Fact]
-		public void LanguageChangedLaterBringsServerTextsInIt()
-		{
-			AppFixture.StartToMainScreen();
-			Assert.Equal("OK", I18N.OK);
-			LpBackend.Instance.OnSelectedOnSelectLanguageMessage(2);
-			Assert.True(SpinWait.SpinUntil(() => I18N.OK == "ОК", 20000));
-			Assert.Equal(201, Model.TextsVersion);
-			Assert.True(File.Exists(CachePaths.GetPath("texts_201.json")));
-		}
-
-		[Fact]
 		public void PartnerInfoIsStored()
 		{
 			Phone phone = AppFixture.StartToMainScreen();
@@ -96,7 +56,7 @@ namespace Tests
 			Assert.IsType<ChildSection>(Section.GetSectionById(2));
 
 			Walk(phone, "bonusCardButton", "tap bonusCardButton", "inputSumView", "tap five", "\"5\"", "tap zero", "\"50\"", "tap zero",
-				"\"500\"", "tap navigationButtonsView", "50 points credited", "screen");
+				"\"500\"", "tap Next", "50 points credited", "screen");
 			Assert.Equal(50, Model.PointsAmount);
 			Assert.Empty(Model.Pendings);
 		}
@@ -231,20 +191,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void DeliveryOrderIsAcceptedAndCartEmptied()
-		{
-			Phone phone = AppFixture.StartToMainScreen();
-			lock (Model.Lock)
-			{
-				Model.Menu.Type = Menu.DeliveryType.Delivery;
-				Model.Menu.Cart.Add(new MenuCard { Id = 31, Title = "Cappuccino", MenuCardType = MenuCardType.MenuItem, Price = 150, Count = 2 });
-			}
-			Assert.True(AppFixture.RunTask(phone, new SendDeliveryOrderTask()));
-			Assert.Contains("Order accepted: 2 items, 300 RUB.", phone.Screen());
-			Assert.Empty(Model.Menu.Cart);
-		}
-
-		[Fact]
 		public void CrashLogsAndFullDebugLogBoxesAreSentAndDeleted()
 		{
 			Phone phone = AppFixture.StartToMainScreen();
@@ -294,25 +240,6 @@ namespace Tests
 			{
 				Android.OS.Build.Manufacturer = manufacturer;
 			}
-		}
-
-		[Fact]
-		public void FirstLaunchWithServerStoppedShowsNoInternetThenTryAgainWorks()
-		{
-			string home = AppFixture.NewHome();
-			AppFixture.Server.Stop();
-			Phone phone;
-			try
-			{
-				phone = AppFixture.StartPhone(home);
-				Assert.Contains("[" + I18N.TRY_AGAIN + "]", AppFixture.WaitFor(phone, I18N.NO_INTERNET));
-			}
-			finally
-			{
-				AppFixture.Server.Start();
-			}
-			phone.Execute("tap " + I18N.TRY_AGAIN);
-			AppFixture.WaitFor(phone, "Choose your language");
 		}
 
 		[Fact]

@@ -523,7 +523,8 @@ namespace Android.App
 		private static View FindView(Dialog dialog, string target)
 		{
 			View root = dialog != null ? dialog.Content : InBackground ? null : TopActivity?.ContentView;
-			return Walk(root, 0, new int[1]).FirstOrDefault(item => string.Equals(item.Name, target, StringComparison.OrdinalIgnoreCase)).View;
+			return Walk(root, 0, new int[1]).FirstOrDefault(item => string.Equals(item.Name, target, StringComparison.OrdinalIgnoreCase)
+				|| item.View is Button button && string.Equals(button.Text, target, StringComparison.OrdinalIgnoreCase)).View;
 		}
 
 		/// <summary>

@@ -7,17 +7,12 @@ using Android.Widget;
 namespace Frontend.Customviews
 {
     /// <summary>
-    /// The bar of navigation buttons at the bottom of a screen; a click on the bar presses its
-    /// one long accent button.
+    /// The bar of navigation buttons at the bottom of a screen.
     /// </summary>
-    public class NavigationButtonsView : View
+    public class NavigationButtonsView : ViewGroup
     {
-        private Button _accentButton;
-        private EventHandler _onClick;
-
         public NavigationButtonsView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
-            Click += (sender, args) => _onClick?.Invoke(_accentButton, args);
         }
 
         /// <summary>
@@ -25,9 +20,10 @@ namespace Frontend.Customviews
         /// </summary>
         public void SetOneLongAccentButton(string text, EventHandler onClick)
         {
-            _accentButton = new Button(Context) { Text = text };
-            _accentButton.Click += onClick;
-            _onClick = onClick;
+            Button accentButton = new Button(Context) { Text = text };
+            accentButton.Click += onClick;
+            RemoveAllViews();
+            AddView(accentButton);
         }
     }
 }
