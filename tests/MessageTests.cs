@@ -83,6 +83,13 @@ namespace Tests
 				Assert.Contains("buttons [Try again] [Exit]", phone.Execute("screen"));
 				Assert.StartsWith("home screen", phone.Execute("tap Exit"));
 
+				// Back on the loading screen, with no dialog left open, closes the engine.
+				phone = AppFixture.StartPhone(home);
+				AppFixture.WaitFor(phone, "No internet connection.");
+				phone.Execute("tap Settings");
+				Assert.StartsWith("home screen", phone.Execute("back"));
+				Assert.False(LpBackend.IsEngineRunning());
+
 				phone = AppFixture.StartPhone(home);
 				AppFixture.WaitFor(phone, "No internet connection.");
 				AppFixture.Server.Start();
