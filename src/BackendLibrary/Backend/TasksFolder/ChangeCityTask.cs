@@ -8,8 +8,8 @@ using BackendLibrary.Backend.Network.Responses;
 namespace BackendLibrary.Backend.TasksFolder
 {
 	/// <summary>
-	/// Sends the model's city to the server. Outside the launch, a sync and the menu follow and the
-	/// main screen is refreshed.
+	/// Sends the model's city to the server, in the form of ChangeLanguageTask: outside the launch,
+	/// texts and the main screen are refreshed.
 	/// </summary>
 	public class ChangeCityTask : Task
 	{
@@ -20,8 +20,7 @@ namespace BackendLibrary.Backend.TasksFolder
 			{
 				if (!IsNecessaryTask)
 				{
-					Engine.ScheduleUberSync();
-					Engine.ScheduleTask(new RefreshMainScreenTask());
+					FailEventsHandler.OnChangeLanguageOnInfoScreen();
 				}
 			};
 		}
