@@ -61,13 +61,19 @@ namespace Tests
 		public static Phone StartToMainScreen(string home = null)
 		{
 			Phone phone = StartPhone(home);
-			foreach (string button in new[] { "Continue", "Continue", "Cancel", "I have no code" })
-			{
-				WaitFor(phone, "[" + button + "]");
-				phone.Execute("tap " + button);
-			}
-			WaitFor(phone, "bonusCardButton");
+			Walk(phone, "[Continue]", "tap Continue", "[Continue]", "tap Continue", "[Cancel]", "tap Cancel",
+				"[I have no code]", "tap I have no code", "bonusCardButton", "screen");
 			return phone;
+		}
+
+		/// <summary>Pairs of a text to wait for on the screen and the command to type then.</summary>
+		public static void Walk(Phone phone, params string[] textThenCommand)
+		{
+			for (int i = 0; i < textThenCommand.Length; i += 2)
+			{
+				WaitFor(phone, textThenCommand[i]);
+				phone.Execute(textThenCommand[i + 1]);
+			}
 		}
 
 		/// <summary>

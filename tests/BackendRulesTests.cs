@@ -116,12 +116,8 @@ namespace Tests
 			phone.Execute("tap Continue");
 			Assert.Equal(2, Engine.Instance.Model.SelectedLanguageId);
 			Assert.Equal(2, Engine.Instance.PersistenceFields.SelectedLanguageId);
-			foreach (string button in new[] { "Continue", "Отмена", "У меня нет кода" })
-			{
-				AppFixture.WaitFor(phone, "[" + button + "]");
-				phone.Execute("tap " + button);
-			}
-			AppFixture.WaitFor(phone, "bonusCardButton");
+			AppFixture.Walk(phone, "[Continue]", "tap Continue", "[Отмена]", "tap Отмена", "[У меня нет кода]", "tap У меня нет кода",
+				"bonusCardButton", "screen");
 
 			Engine.Instance.Model.SelectedCityId = 2;
 			ApplicationMessage.CreateSelectCityMessage("Where are you?", Engine.Instance.Model.Cities, "OK", "Cancel", () => { });

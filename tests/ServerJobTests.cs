@@ -55,7 +55,7 @@ namespace Tests
 			Assert.Equal(new[] { 1, 2 }, Model.Sections.Select(section => section.Id));
 			Assert.IsType<ChildSection>(Section.GetSectionById(2));
 
-			Walk(phone, "bonusCardButton", "tap bonusCardButton", "inputSumView", "tap five", "\"5\"", "tap zero", "\"50\"", "tap zero",
+			AppFixture.Walk(phone, "bonusCardButton", "tap bonusCardButton", "inputSumView", "tap five", "\"5\"", "tap zero", "\"50\"", "tap zero",
 				"\"500\"", "tap Next", "50 points credited", "screen");
 			Assert.Equal(50, Model.PointsAmount);
 			Assert.Empty(Model.Pendings);
@@ -90,7 +90,7 @@ namespace Tests
 		public void PromoCodeAcceptedRetryAndRejected()
 		{
 			Phone phone = AppFixture.StartPhone();
-			Walk(phone, "Choose your language", "tap Continue", "Choose your city", "tap Continue", "[Restore points]", "tap Cancel",
+			AppFixture.Walk(phone, "Choose your language", "tap Continue", "Choose your city", "tap Continue", "[Restore points]", "tap Cancel",
 				"[Enter the code]", "tap Enter the code", "#1 EditText", "type #1 2024", "EditText \"2024\"", "tap OK");
 			AppFixture.WaitFor(phone, "pointsAmount TextView \"100\"");
 			Assert.True(Model.DoNotAskUserAboutPromoCodeAnymore);
@@ -273,15 +273,6 @@ namespace Tests
 		/// <summary>
 		/// Pairs of a text to wait for on the screen and the command to run then.
 		/// </summary>
-		private static void Walk(Phone phone, params string[] textThenCommand)
-		{
-			for (int i = 0; i < textThenCommand.Length; i += 2)
-			{
-				AppFixture.WaitFor(phone, textThenCommand[i]);
-				phone.Execute(textThenCommand[i + 1]);
-			}
-		}
-
 		/// <summary>
 		/// The last intent sent outside the app (the screen lists only those since the last command,
 		/// and RunTask's own command may start after a task's intent).
