@@ -255,7 +255,8 @@ namespace Tests
 		public void Http500AndUnknownAnswerTypeReachTheirHandling()
 		{
 			// Called directly: through a task both only end as a failed task. RestSharp hands a 500 back as a response (no WebException).
-			AppFixture.WaitFor(AppFixture.StartPhone(), "Choose your language");
+			Phone phone = AppFixture.StartPhone();
+			AppFixture.WaitFor(phone, "Choose your language");
 			ServerRequester.CurrentStatusCode = HttpStatusCode.OK;
 			string url = AppFixture.Server.BaseUrl + "/lp/sync";
 			WithServerAnswering(500, "", () =>
@@ -268,6 +269,8 @@ namespace Tests
 				var thrown = Assert.ThrowsAny<Exception>(() => ServerRequester.SendPostRequest("<request type=\"sync\"/>", "sync").Wait());
 				Assert.IsType<LpUnexpectedResponseException>(thrown.InnerException);
 			});
+			WithServerAnswering(200, LpServerHost.Encode("<response type=\"error\" text=\"Busy\"/>"),
+				() => Assert.False(AppFixture.RunTask(phone, new ChangeCityTask(false))));
 		}
 
 		/// <summary>

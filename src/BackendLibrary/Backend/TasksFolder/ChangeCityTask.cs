@@ -37,8 +37,7 @@ namespace BackendLibrary.Backend.TasksFolder
 			{
 				throw new LpNoResponseException();
 			}
-			// The change-city answer carries no data: it is a plain Response.
-			if (response.GetType() != typeof(Response))
+			if (!(response is ChangeCityResponse))
 			{
 				throw new LpUnexpectedResponseException(response);
 			}

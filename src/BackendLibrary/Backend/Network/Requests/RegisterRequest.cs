@@ -21,7 +21,7 @@ namespace BackendLibrary.Backend.Network.Requests
 				Attr("os", p.OSName),
 				Attr("os-version", p.OSVersion),
 				Attr("rooted", p.IsAndroidDeviceRooted),
-				Attr("emulator", p.CheckAndroidEmulator()),
+				Attr("emulator", !p.CheckAndroidEmulator()),
 				Attr("screen-width", p.GetScreenWidthPx()),
 				Attr("screen-height", p.GetScreenHeightPx()),
 				Attr("keychain", Model.DeviceIdKeychain)));

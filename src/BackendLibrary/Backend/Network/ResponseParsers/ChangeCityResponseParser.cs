@@ -8,6 +8,6 @@ namespace BackendLibrary.Backend.Network.ResponseParsers
 	/// </summary>
 	public class ChangeCityResponseParser(string xml) : ResponseParser(xml)
 	{
-		protected override Response Read(XElement root) => new Response();
+		protected override Response Read(XElement root) => new ChangeCityResponse();
 	}
 }
