@@ -274,9 +274,6 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// Pairs of a text to wait for on the screen and the command to run then.
-		/// </summary>
-		/// <summary>
 		/// The last intent sent outside the app (the screen lists only those since the last command,
 		/// and RunTask's own command may start after a task's intent).
 		/// </summary>

@@ -110,9 +110,6 @@ namespace Frontend.Helpers
         }
 
         /// <summary>
-        /// Shows the dialog on the UI thread; a message that cannot be shown is ended at once.
-        /// </summary>
-        /// <summary>
         /// Moves the dialogs open over other screens to the activity just resumed, keeping what
         /// was typed, checked and rated.
         /// </summary>
@@ -140,6 +137,9 @@ namespace Frontend.Helpers
             }
         }
 
+        /// <summary>
+        /// Shows the dialog on the UI thread; a message that cannot be shown is ended at once.
+        /// </summary>
         public void ShowMessage()
         {
             LpFrontend.RunOnUi(() =>
