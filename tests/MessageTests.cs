@@ -107,6 +107,32 @@ namespace Tests
 		}
 
 		[Fact]
+		public void CachedLaunchWithServerStoppedGoesOnWithTheCachedModel()
+		{
+			string home = AppFixture.NewHome();
+			Phone phone = AppFixture.StartToMainScreen(home);
+			lock (Model.Lock)
+			{
+				Model.EnterPromoCode(2024);
+			}
+			Assert.True(AppFixture.RunTask(phone, new SyncTask(false)));
+			phone.Execute("back");
+			AppFixture.Server.Stop();
+			try
+			{
+				phone = AppFixture.StartPhone(home);
+				Assert.Contains("No internet connection.", AppFixture.WaitFor(phone, "pointsAmount TextView \"100\""));
+				Assert.DoesNotContain("dialog", phone.Execute("tap OK"));
+				phone.Execute("back");
+			}
+			finally
+			{
+				AppFixture.Server.Start();
+			}
+			Assert.DoesNotContain("dialog", AppFixture.WaitFor(AppFixture.StartPhone(home), "pointsAmount TextView \"100\""));
+		}
+
+		[Fact]
 		public void LanguageChangedOnLaterLaunchChangesTexts()
 		{
 			string home = AppFixture.NewHome();

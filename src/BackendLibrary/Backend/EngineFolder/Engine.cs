@@ -511,8 +511,8 @@ namespace BackendLibrary.Backend.EngineFolder
 		}
 
 		/// <summary>
-		/// Runs the fail action; a necessary task of the launch also stops the launch and shows
-		/// the message for the exception.
+		/// Runs the fail action; a necessary task of the launch also shows the message for the
+		/// exception and stops a first launch (a cached launch goes on with the cached model).
 		/// </summary>
 		private void OnTaskFailed(Task task, Exception exception, int generation)
 		{
@@ -525,18 +525,18 @@ namespace BackendLibrary.Backend.EngineFolder
 			{
 				return;
 			}
-			bool stopLaunch;
+			bool launchTaskFailed;
+			bool firstLaunch = IsFirstLaunch;
 			lock (_queueLock)
 			{
-				stopLaunch = task.IsNecessaryTask && _loading;
-				if (stopLaunch)
+				launchTaskFailed = task.IsNecessaryTask && _loading;
+				if (launchTaskFailed && firstLaunch)
 				{
 					_queue.Clear();
 				}
 			}
-			bool firstLaunch = IsFirstLaunch;
 			Invoke(task.FailContinuationAction, task);
-			if (stopLaunch)
+			if (launchTaskFailed)
 			{
 				FailEventsHandler.OnNecessaryTaskFailed(exception, firstLaunch);
 			}
