@@ -62,7 +62,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SyncWipeDeletesTheModelAndAsksForRestart()
+		public void SyncWipeDeletesTheModelAndRestartsOnTheLoadingScreen()
 		{
 			Phone phone = AppFixture.StartToMainScreen();
 			Assert.True(File.Exists(CachePaths.GetPath("model.json")));
@@ -70,6 +70,11 @@ namespace Tests
 			WithServerAnswering(200, LpServerHost.Encode(wipe), () => Assert.True(AppFixture.RunTask(phone, new SyncTask(false))));
 			Assert.False(File.Exists(CachePaths.GetPath("model.json")));
 			Assert.Contains(I18N.PLEASE_RESTART_APP, phone.Screen());
+			string screen = phone.Execute("tap OK");
+			Assert.StartsWith("activity Frontend.Activities.StartActivity", screen);
+			Assert.Contains("progressBar ProgressBar", screen);
+			AppFixture.Walk(phone, "[I have no code]", "tap I have no code");
+			Assert.StartsWith("activity Frontend.Activities.MainScreenActivity", AppFixture.WaitFor(phone, "bonusCardButton"));
 		}
 
 		[Fact]

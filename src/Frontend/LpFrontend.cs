@@ -128,12 +128,25 @@ namespace Frontend
             RunOnUi(() =>
             {
                 Activity current = Context as Activity;
-                Intent intent = new Intent(Context, typeof(StartActivity));
-                intent.PutExtra(FLAG_EXIT_APPLICATION, true);
-                intent.AddFlags(ActivityFlags.ClearTop);
-                Launch(intent, true);
+                LaunchStartActivity(FLAG_EXIT_APPLICATION);
                 current?.Finish();
             });
+        }
+
+        public void RestartApplication()
+        {
+            RunOnUi(() => LaunchStartActivity(FLAG_RESTART_APPLICATION));
+        }
+
+        /// <summary>
+        /// Brings StartActivity to the top, over the screens above it, with the flag set.
+        /// </summary>
+        private static void LaunchStartActivity(string flag)
+        {
+            Intent intent = new Intent(Context, typeof(StartActivity));
+            intent.PutExtra(flag, true);
+            intent.AddFlags(ActivityFlags.ClearTop);
+            Launch(intent, true);
         }
 
         /// <summary>

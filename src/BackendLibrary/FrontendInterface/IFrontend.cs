@@ -13,6 +13,11 @@ namespace BackendLibrary.FrontendInterface
 	{
 		void ExitApplication();
 
+		/// <summary>
+		/// Brings up the loading screen for the launch that the engine has started again.
+		/// </summary>
+		void RestartApplication();
+
 		void OpenCheckConnectionSettings();
 
 		void OpenUrl(string url, bool openInFullBrowser);

@@ -82,6 +82,7 @@ namespace Frontend.Activities
                     Log.Error("[IPL]", "FlagRestartApplication ");
                     Intent.RemoveExtra(LpFrontend.FLAG_RESTART_APPLICATION);
                     CancellUnwatchedNotifications();
+                    LpFrontend.ActiveActivity = null;
                 }
                 else if (PreventQuitingOnMinimazeDailogIsShowingNow)
                 {

@@ -163,11 +163,12 @@ namespace BackendLibrary.Backend.EngineFolder
 		}
 
 		/// <summary>
-		/// Drops the queue and starts the launch again (nothing is saved).
+		/// Drops the queue and starts the launch again on the loading screen (nothing is saved).
 		/// </summary>
 		public void Restart()
 		{
 			Stop(false);
+			LpBackend.Instance.Frontend.RestartApplication();
 			Start();
 		}
 
