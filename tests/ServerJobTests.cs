@@ -175,13 +175,12 @@ namespace Tests
 			Phone phone = AppFixture.StartToMainScreen();
 			string number = "7901" + Random.Shared.Next(1000000, 9999999);
 			Assert.True(AppFixture.RunTask(phone, new PhoneConfirmationGetSmsCodeTask(number)));
-			Assert.Contains("#1 EditText", phone.Screen());
-			phone.Execute("tap Cancel");
-			Assert.True(AppFixture.RunTask(phone, new PhoneConfirmationFinalTask("x")));
-			Assert.Contains(I18N.WRONG_CODE, phone.Screen());
-			phone.Execute("tap " + I18N.RETRY_ENTER_CODE);
-			Assert.True(AppFixture.RunTask(phone, new PhoneConfirmationFinalTask(AppFixture.Server.LastSmsCode)));
-			Assert.True(Model.PhoneConfirmation.IsConfirmed);
+			Assert.Contains("message \"Enter the code from the SMS we sent to your phone.\"", phone.Screen());
+			phone.Execute("type #1 12345");
+			AppFixture.Walk(phone, "hint \"SMS code\"", "tap OK", I18N.WRONG_CODE, "tap " + I18N.RETRY_ENTER_CODE,
+				"hint \"SMS code\"", "type #1 " + AppFixture.Server.LastSmsCode, "#1 EditText \"" + AppFixture.Server.LastSmsCode, "tap OK");
+			Assert.True(SpinWait.SpinUntil(() => Model.PhoneConfirmation.IsConfirmed, 20000));
+			Assert.DoesNotContain("dialog", phone.Execute("screen"));
 			Assert.Equal("Thank you, your phone is confirmed", AndroidPlatform.Toasts.Last());
 		}
 

@@ -209,17 +209,27 @@ namespace Frontend
             }, I18N.CANCEL, ShowMainScreen, new string[0]).ShowMessage();
         }
 
+        /// <summary>
+        /// Asks for the SMS code. OK keeps the screen open under the server's answer, so that after
+        /// a wrong code the code can be typed again; any other answer closes it, as does Cancel.
+        /// </summary>
         public void ShowPhoneConfirmationEnterCodeScreen()
         {
-            string phone = null;
-            lock (Model.Lock)
-            {
-                phone = Engine.Instance.Model.PhoneConfirmation?.Phone;
-            }
+            string text = Application.Context.Resources.GetString(Resource.String.sms_code_text);
             string hint = Application.Context.Resources.GetString(Resource.String.sms_code_hint);
-            new MessageDialog(phone ?? "", I18N.OK,
-                              answers => Engine.ScheduleTask(new PhoneConfirmationFinalTask(answers[0].Trim())),
-                              I18N.CANCEL, null, new[] { hint }).ShowMessage();
+            MessageDialog screen = null;
+            screen = new MessageDialog(text, I18N.OK, answers =>
+            {
+                screen.ShowMessage();
+                Engine.ScheduleTask(new PhoneConfirmationFinalTask(answers[0].Trim(), successContinuationAction: () =>
+                {
+                    if (!Engine.Instance.MessageCenter.Contains(MessageLogicType.WrongPhoneConfirmationSmsCode))
+                    {
+                        RunOnUi(screen.Dismiss);
+                    }
+                }));
+            }, I18N.CANCEL, null, new[] { hint });
+            screen.ShowMessage();
         }
 
         /// <summary>

@@ -212,10 +212,18 @@ namespace Frontend.Helpers
             _dialog.Show();
         }
 
-        private void OnButton(Action callback)
+        /// <summary>
+        /// Closes the dialog without running its callbacks.
+        /// </summary>
+        public void Dismiss()
         {
             _openDialogs.Remove(this);
             _dialog.Dismiss();
+        }
+
+        private void OnButton(Action callback)
+        {
+            Dismiss();
             try
             {
                 callback?.Invoke();

@@ -36,6 +36,7 @@ namespace Frontend
             public const int app_name = 0x7f050000;
             public const int backspace_button_icon = 0x7f050001;
             public const int sms_code_hint = 0x7f050002;
+            public const int sms_code_text = 0x7f050003;
         }
 
         public static class Dimension

@@ -112,7 +112,7 @@ namespace BackendLibrary.Backend.EngineFolder
 		/// <summary>
 		/// Whether a message of this kind is on screen or waiting.
 		/// </summary>
-		internal bool Contains(MessageLogicType logicType)
+		public bool Contains(MessageLogicType logicType)
 		{
 			lock (_lock)
 			{
