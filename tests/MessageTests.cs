@@ -63,9 +63,7 @@ namespace Tests
 			WaitFor(second, "tap OK", "We could not find this phone number.");
 			second.Execute("type #1 " + email.ToUpperInvariant());
 			WaitFor(second, "tap OK", "120 points moved to this phone.");
-			Assert.StartsWith("activity Frontend.Activities.MainScreenActivity", second.Execute("tap OK"));
-			Assert.True(AppFixture.RunTask(second, new SyncTask(false)));
-			Assert.Equal(120, Model.GetPointsAmount());
+			Assert.StartsWith("activity Frontend.Activities.MainScreenActivity", WaitFor(second, "tap OK", "pointsAmount TextView \"120\""));
 		}
 
 		[Fact]

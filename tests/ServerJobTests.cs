@@ -165,8 +165,7 @@ namespace Tests
 			Assert.True(AppFixture.RunTask(fresh, new RestorePointsTask(null, "+" + number)));
 			Assert.True(fresh.Screen().Contains("100 points moved to this phone."), fresh.Screen());
 			fresh.Execute("tap OK");
-			Assert.True(AppFixture.RunTask(fresh, new SyncTask(false)));
-			Assert.Equal(100, Model.PointsAmount);
+			AppFixture.WaitFor(fresh, "pointsAmount TextView \"100\"");
 		}
 
 		[Fact]

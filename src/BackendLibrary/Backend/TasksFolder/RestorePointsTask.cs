@@ -76,10 +76,11 @@ namespace BackendLibrary.Backend.TasksFolder
             // alike.
             LpBackend.Instance.Frontend.HideLoadingIndicator();
 
-            // Show success message and exit.
+            // Show success message and exit; the sync brings the moved points to the main screen.
             if (response.Success)
             {
                 ApplicationMessage.CreateOkMessage(MessageLogicType.RestoreAccountAccepted, response.ResultText, () => LpBackend.Instance.Frontend.ShowMainScreen());
+                Engine.ScheduleSync();
             }
             else
             {
