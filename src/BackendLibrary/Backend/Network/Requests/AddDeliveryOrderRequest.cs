@@ -7,8 +7,13 @@ namespace BackendLibrary.Backend.Network.Requests
 	/// <summary>
 	/// Sends the menu cart as an order with the answers of the chosen delivery or pick-up form.
 	/// </summary>
-	public class AddDeliveryOrderRequest() : Request("add-delivery-order")
+	public class AddDeliveryOrderRequest : Request
 	{
+		public AddDeliveryOrderRequest()
+			: base("add-delivery-order")
+		{
+		}
+
 		protected override XElement Build()
 		{
 			var menu = Model.Menu;

@@ -5,8 +5,16 @@ namespace BackendLibrary.Backend.Network.Requests
 	/// <summary>
 	/// Sends the SMS code that confirms the user's phone.
 	/// </summary>
-	public class ConfirmPhoneRequest(string code) : Request("confirm-phone")
+	public class ConfirmPhoneRequest : Request
 	{
-		protected override XElement Build() => With(base.Build(), Attr("code", code));
+		private readonly string _code;
+
+		public ConfirmPhoneRequest(string code)
+			: base("confirm-phone")
+		{
+			_code = code;
+		}
+
+		protected override XElement Build() => With(base.Build(), Attr("code", _code));
 	}
 }

@@ -5,8 +5,16 @@ namespace BackendLibrary.Backend.Network.Requests
 	/// <summary>
 	/// Asks for a personal token (and URL) of the given type, e.g. "client-account".
 	/// </summary>
-	public class GetPersonalUrlTokenRequest(string tokenType) : Request("get-personal-url-token")
+	public class GetPersonalUrlTokenRequest : Request
 	{
-		protected override XElement Build() => With(base.Build(), Attr("token-type", tokenType));
+		private readonly string _tokenType;
+
+		public GetPersonalUrlTokenRequest(string tokenType)
+			: base("get-personal-url-token")
+		{
+			_tokenType = tokenType;
+		}
+
+		protected override XElement Build() => With(base.Build(), Attr("token-type", _tokenType));
 	}
 }

@@ -5,8 +5,13 @@ namespace BackendLibrary.Backend.Network.Requests
 	/// <summary>
 	/// Registers the device; carries its identifiers and properties.
 	/// </summary>
-	public class RegisterRequest() : Request("register")
+	public class RegisterRequest : Request
 	{
+		public RegisterRequest()
+			: base("register")
+		{
+		}
+
 		protected override XElement Build()
 		{
 			var p = Platform;

@@ -6,8 +6,16 @@ namespace BackendLibrary.Backend.Network.Requests
 	/// <summary>
 	/// Sends the answers to a form card's questions.
 	/// </summary>
-	public class SubmitFormRequest(FormCard formCard) : Request("submit-form")
+	public class SubmitFormRequest : Request
 	{
-		protected override XElement Build() => With(base.Build(), Attr("card-id", formCard.Id), Answers(formCard.Questions));
+		private readonly FormCard _formCard;
+
+		public SubmitFormRequest(FormCard formCard)
+			: base("submit-form")
+		{
+			_formCard = formCard;
+		}
+
+		protected override XElement Build() => With(base.Build(), Attr("card-id", _formCard.Id), Answers(_formCard.Questions));
 	}
 }

@@ -7,8 +7,13 @@ namespace BackendLibrary.Backend.Network.Requests
 	/// Sends what the model holds for the server: pendings, feedback, promo code, push setting and
 	/// answered messages.
 	/// </summary>
-	public class SyncRequest() : Request("sync")
+	public class SyncRequest : Request
 	{
+		public SyncRequest()
+			: base("sync")
+		{
+		}
+
 		protected override XElement Build()
 		{
 			var model = Model;

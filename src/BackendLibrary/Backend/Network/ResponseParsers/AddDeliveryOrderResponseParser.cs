@@ -6,8 +6,13 @@ namespace BackendLibrary.Backend.Network.ResponseParsers
 	/// <summary>
 	/// Reads an "add-delivery-order" answer.
 	/// </summary>
-	public class AddDeliveryOrderResponseParser(string xml) : ResponseParser(xml)
+	public class AddDeliveryOrderResponseParser : ResponseParser
 	{
+		public AddDeliveryOrderResponseParser(string xml)
+			: base(xml)
+		{
+		}
+
 		protected override Response Read(XElement root) => new AddDeliveryOrderResponse
 		{
 			Accepted = root.Bool("accepted"),

@@ -6,8 +6,13 @@ namespace BackendLibrary.Backend.Network.ResponseParsers
 	/// <summary>
 	/// Reads a "change-city" answer, which carries no data.
 	/// </summary>
-	public class ChangeCityResponseParser(string xml) : ResponseParser(xml)
+	public class ChangeCityResponseParser : ResponseParser
 	{
+		public ChangeCityResponseParser(string xml)
+			: base(xml)
+		{
+		}
+
 		protected override Response Read(XElement root) => new ChangeCityResponse();
 	}
 }

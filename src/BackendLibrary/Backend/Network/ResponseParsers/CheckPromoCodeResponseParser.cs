@@ -6,8 +6,13 @@ namespace BackendLibrary.Backend.Network.ResponseParsers
 	/// <summary>
 	/// Reads a "check-promo-code" answer.
 	/// </summary>
-	public class CheckPromoCodeResponseParser(string xml) : ResponseParser(xml)
+	public class CheckPromoCodeResponseParser : ResponseParser
 	{
+		public CheckPromoCodeResponseParser(string xml)
+			: base(xml)
+		{
+		}
+
 		protected override Response Read(XElement root) => new CheckPromoCodeResponse
 		{
 			Result = root.Str("result"),

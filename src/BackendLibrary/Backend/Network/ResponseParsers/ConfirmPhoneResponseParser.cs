@@ -6,8 +6,13 @@ namespace BackendLibrary.Backend.Network.ResponseParsers
 	/// <summary>
 	/// Reads a "confirm-phone" answer.
 	/// </summary>
-	public class ConfirmPhoneResponseParser(string xml) : ResponseParser(xml)
+	public class ConfirmPhoneResponseParser : ResponseParser
 	{
+		public ConfirmPhoneResponseParser(string xml)
+			: base(xml)
+		{
+		}
+
 		protected override Response Read(XElement root) => new ConfirmPhoneResponse { ConfirmationStatus = root.Str("status") };
 	}
 }

@@ -7,8 +7,13 @@ namespace BackendLibrary.Backend.Network.ResponseParsers
 	/// <summary>
 	/// Reads an "error" answer: logs the server's text and returns a plain Response.
 	/// </summary>
-	public class ErrorResponseParser(string xml) : ResponseParser(xml)
+	public class ErrorResponseParser : ResponseParser
 	{
+		public ErrorResponseParser(string xml)
+			: base(xml)
+		{
+		}
+
 		protected override Response Read(XElement root)
 		{
 			LpLogger.LOG_E("Error response from server: " + root.Str("text"));

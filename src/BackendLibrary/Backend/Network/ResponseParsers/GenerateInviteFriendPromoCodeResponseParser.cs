@@ -6,8 +6,13 @@ namespace BackendLibrary.Backend.Network.ResponseParsers
 	/// <summary>
 	/// Reads a "generate-invite-friend-promo-code" answer.
 	/// </summary>
-	public class GenerateInviteFriendPromoCodeResponseParser(string xml) : ResponseParser(xml)
+	public class GenerateInviteFriendPromoCodeResponseParser : ResponseParser
 	{
+		public GenerateInviteFriendPromoCodeResponseParser(string xml)
+			: base(xml)
+		{
+		}
+
 		protected override Response Read(XElement root) => new GenerateInviteFriendPromoCodeResponse
 		{
 			Code = root.Str("code"),

@@ -8,8 +8,13 @@ namespace BackendLibrary.Backend.Network.ResponseParsers
 	/// <summary>
 	/// Reads a "get-cities" answer.
 	/// </summary>
-	public class GetCitiesResponseParser(string xml) : ResponseParser(xml)
+	public class GetCitiesResponseParser : ResponseParser
 	{
+		public GetCitiesResponseParser(string xml)
+			: base(xml)
+		{
+		}
+
 		protected override Response Read(XElement root) => new GetCitiesResponse
 		{
 			TextToAskCity = root.Str("text"),

@@ -8,8 +8,13 @@ namespace BackendLibrary.Backend.Network.ResponseParsers
 	/// <summary>
 	/// Reads a "get-languages" answer.
 	/// </summary>
-	public class GetLanguagesResponseParser(string xml) : ResponseParser(xml)
+	public class GetLanguagesResponseParser : ResponseParser
 	{
+		public GetLanguagesResponseParser(string xml)
+			: base(xml)
+		{
+		}
+
 		protected override Response Read(XElement root) => new GetLanguagesResponse
 		{
 			TextToAskLanguage = root.Str("text"),

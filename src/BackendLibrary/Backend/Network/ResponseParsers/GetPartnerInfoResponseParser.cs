@@ -7,8 +7,13 @@ namespace BackendLibrary.Backend.Network.ResponseParsers
 	/// <summary>
 	/// Reads a "get-partner-info" answer.
 	/// </summary>
-	public class GetPartnerInfoResponseParser(string xml) : ResponseParser(xml)
+	public class GetPartnerInfoResponseParser : ResponseParser
 	{
+		public GetPartnerInfoResponseParser(string xml)
+			: base(xml)
+		{
+		}
+
 		protected override Response Read(XElement root)
 		{
 			var partner = root.Element("partner");

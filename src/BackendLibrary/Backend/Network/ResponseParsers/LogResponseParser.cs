@@ -7,8 +7,13 @@ namespace BackendLibrary.Backend.Network.ResponseParsers
 	/// <summary>
 	/// Reads a "log" answer; a refusal is only logged locally.
 	/// </summary>
-	public class LogResponseParser(string xml) : ResponseParser(xml)
+	public class LogResponseParser : ResponseParser
 	{
+		public LogResponseParser(string xml)
+			: base(xml)
+		{
+		}
+
 		protected override Response Read(XElement root)
 		{
 			if (!root.Bool("accepted"))

@@ -6,8 +6,13 @@ namespace BackendLibrary.Backend.Network.ResponseParsers
 	/// <summary>
 	/// Reads a "register" answer.
 	/// </summary>
-	public class RegisterResponseParser(string xml) : ResponseParser(xml)
+	public class RegisterResponseParser : ResponseParser
 	{
+		public RegisterResponseParser(string xml)
+			: base(xml)
+		{
+		}
+
 		protected override Response Read(XElement root) => new RegisterResponse
 		{
 			Accepted = root.Bool("accepted"),

@@ -6,8 +6,13 @@ namespace BackendLibrary.Backend.Network.ResponseParsers
 	/// <summary>
 	/// Reads a "restore-account" answer.
 	/// </summary>
-	public class RestorePointsResponseParser(string xml) : ResponseParser(xml)
+	public class RestorePointsResponseParser : ResponseParser
 	{
+		public RestorePointsResponseParser(string xml)
+			: base(xml)
+		{
+		}
+
 		protected override Response Read(XElement root) => new RestorePointsResponse
 		{
 			Success = root.Bool("success"),

@@ -6,8 +6,13 @@ namespace BackendLibrary.Backend.Network.ResponseParsers
 	/// <summary>
 	/// Reads a "submit-form" answer.
 	/// </summary>
-	public class SubmitFormResponseParser(string xml) : ResponseParser(xml)
+	public class SubmitFormResponseParser : ResponseParser
 	{
+		public SubmitFormResponseParser(string xml)
+			: base(xml)
+		{
+		}
+
 		protected override Response Read(XElement root) => new SubmitFormResponse
 		{
 			Success = root.Bool("success"),

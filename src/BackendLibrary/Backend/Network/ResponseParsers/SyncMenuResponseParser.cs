@@ -9,8 +9,13 @@ namespace BackendLibrary.Backend.Network.ResponseParsers
 	/// <summary>
 	/// Reads a "sync-menu" answer into a Menu with an empty cart.
 	/// </summary>
-	public class SyncMenuResponseParser(string xml) : ResponseParser(xml)
+	public class SyncMenuResponseParser : ResponseParser
 	{
+		public SyncMenuResponseParser(string xml)
+			: base(xml)
+		{
+		}
+
 		protected override Response Read(XElement root)
 		{
 			var menu = root.Element("menu");

@@ -11,8 +11,13 @@ namespace BackendLibrary.Backend.Network.ResponseParsers
 	/// <summary>
 	/// Reads a "sync" answer.
 	/// </summary>
-	public class SyncResponseParser(string xml) : ResponseParser(xml)
+	public class SyncResponseParser : ResponseParser
 	{
+		public SyncResponseParser(string xml)
+			: base(xml)
+		{
+		}
+
 		protected override Response Read(XElement root)
 		{
 			var invite = root.Element("invite-promo-code");
