@@ -6,8 +6,13 @@ namespace BackendLibrary.Backend.Network.ResponseParsers
 	/// <summary>
 	/// Reads a "get-best2pay-token" answer.
 	/// </summary>
-	public class GetBest2PayTokenResponseParser(string xml) : ResponseParser(xml)
+	public class GetBest2PayTokenResponseParser : ResponseParser
 	{
+		public GetBest2PayTokenResponseParser(string xml)
+			: base(xml)
+		{
+		}
+
 		protected override Response Read(XElement root) => new GetBest2PayTokenResponse { Token = root.Str("token") };
 	}
 }

@@ -8,8 +8,13 @@ namespace BackendLibrary.Backend.Network.ResponseParsers
 	/// <summary>
 	/// Reads a "get-i18n" answer: the texts of one language and their version.
 	/// </summary>
-	public class GetI18NResponseParser(string xml) : ResponseParser(xml)
+	public class GetI18NResponseParser : ResponseParser
 	{
+		public GetI18NResponseParser(string xml)
+			: base(xml)
+		{
+		}
+
 		protected override Response Read(XElement root) => new GetI18NResponse
 		{
 			ServerTexts = new ServerTexts
