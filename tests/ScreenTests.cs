@@ -4,6 +4,7 @@ using Android.Widget;
 using BackendLibrary;
 using BackendLibrary.Backend.EngineFolder;
 using Device;
+using Frontend.Fragments;
 using Xunit;
 
 namespace Tests
@@ -42,6 +43,7 @@ namespace Tests
 			string clientId = Engine.Instance.Model.ClientId;
 			Assert.False(string.IsNullOrEmpty(clientId));
 			Assert.True(Engine.Instance.Model.PublicId > 0);
+			Assert.True(LpBackend.Instance.PlatformConfiguration.CheckAndroidEmulator());
 			phone.Execute("back");
 
 			screen = AppFixture.StartPhone(home).Screen();
@@ -65,6 +67,8 @@ namespace Tests
 			{
 				Assert.Equal(expected[i], Sum(phone.Execute("tap " + keys[i])));
 			}
+			Assert.Equal(AndroidPlatform.Invoke(() => AndroidPlatform.TopActivity.Resources.GetDimension(Frontend.Resource.Dimension.sum_input_keyboard_text_size)),
+				SumTextSize());
 			foreach (string key in new[] { "one", "two", "three", "four", "five" })
 			{
 				phone.Execute("tap " + key);
@@ -100,10 +104,19 @@ namespace Tests
 			Assert.DoesNotContain("pointsValue", phone.Execute("tap panel"));
 			Leave(phone);
 
-			screen = AppFixture.StartPhone(home).Screen();
+			phone = AppFixture.StartPhone(home);
+			screen = phone.Screen();
 			Assert.StartsWith(Main, screen);
 			Assert.Contains("pointsAmount TextView \"100\"", screen);
 			Assert.DoesNotContain("points credited", screen);
+
+			AndroidPlatform.Invoke(() =>
+			{
+				SuperPointsDialogFragment.NewInstance(-1).ShowMessage();
+				return true;
+			});
+			AppFixture.WaitFor(phone, "pointsValue TextView \"+0 \"");
+			Assert.DoesNotContain("crash", phone.Execute("tap panel"));
 		}
 
 		/// <summary>Answers the rate question if it is up and leaves the app with Back.</summary>

@@ -59,6 +59,10 @@ namespace Tests
 				"\"500\"", "tap Next", "50 points credited", "screen");
 			Assert.Equal(50, Model.PointsAmount);
 			Assert.Empty(Model.Pendings);
+
+			string noImageServers = "<response type=\"sync\" server-time=\"" + DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + "\" points=\"50\"/>";
+			WithServerAnswering(200, LpServerHost.Encode(noImageServers), () => Assert.True(AppFixture.RunTask(phone, new SyncTask(false))));
+			Assert.Null(Engine.CurrentImageServer);
 		}
 
 		[Fact]
@@ -197,7 +201,11 @@ namespace Tests
 		public void CrashLogsAndFullDebugLogBoxesAreSentAndDeleted()
 		{
 			Phone phone = AppFixture.StartToMainScreen();
-			LpUnhandledExceptionHandler.StartLpUnhandledExceptionHandler(this, "ServerJobTests", "boom");
+			phone.Execute("back");
+			phone.Execute("start StartApplication");
+			AppFixture.WaitFor(phone, "bonusCardButton");
+			AndroidPlatform.Post(() => throw new InvalidOperationException("boom"));
+			Assert.Contains("crash System.InvalidOperationException: boom", phone.Execute("screen"));
 			Assert.Single(CrashlogsCache.LoadCrashLogs());
 			for (int i = 0; i < 50; i++)
 			{

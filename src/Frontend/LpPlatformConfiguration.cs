@@ -26,7 +26,7 @@ namespace Frontend
     /// Reports device, network and screen details to the backend and listens to the accelerometer
     /// to judge whether the app runs on real hardware.
     /// </summary>
-    public class LpPlatformConfiguration : IPlatformConfiguration, ISensorEventListener
+    public class LpPlatformConfiguration : Java.Lang.Object, IPlatformConfiguration, ISensorEventListener
     {
         private int _PartnerId = 2021;
         private int _Build = 8181;
@@ -191,12 +191,13 @@ namespace Frontend
                 var tm = (TelephonyManager)context.GetSystemService(Context.TelephonyService);
                 var imei1 = "";
                 var imei2 = "";
+                var classHandle = IntPtr.Zero;
 
                 try
                 {
                     // The JNI lookup throws on devices whose TelephonyManager lacks this method.
                     // The empty catch then leaves both ids as "", and nothing is added.
-                    var classHandle = JNIEnv.FindClass("android/telephony/TelephonyManager");
+                    classHandle = JNIEnv.FindClass("android/telephony/TelephonyManager");
                     var mGeminiMethodId = JNIEnv.GetMethodID(classHandle, "getDeviceIdGemini", "(I)Ljava/lang/String;");
                     // The argument is the SIM slot index: 0 for the first slot and 1 for the
                     // second.
@@ -209,6 +210,11 @@ namespace Frontend
                 }
                 catch (Exception)
                 {
+                }
+                finally
+                {
+                    // FindClass hands out a global reference, which is released here.
+                    JNIEnv.DeleteGlobalRef(classHandle);
                 }
 
                 // Empty ids are skipped, so the list holds 0, 1 or 2 entries.
@@ -375,8 +381,8 @@ namespace Frontend
             ConnectivityManager cm =
                 (ConnectivityManager)LpFrontend.Context.GetSystemService(Context.ConnectivityService);
             NetworkInfo wifi = cm.GetNetworkInfo(ConnectivityType.Wifi);
-            // GetNetworkInfo can return null on devices without Wi-Fi, and then this line throws.
-            return wifi.IsConnected;
+            // GetNetworkInfo can return null on devices without Wi-Fi.
+            return wifi != null && wifi.IsConnected;
         }
 
 
@@ -509,15 +515,6 @@ namespace Frontend
                 return appInfo.SourceDir.StartsWith("/mnt/") || appInfo.SourceDir.StartsWith("/sdcard/");
             }
         }
-
-        public void Dispose()
-        {
-        }
-
-        /// <summary>
-        /// Never assigned here, so it stays IntPtr.Zero.
-        /// </summary>
-        public IntPtr Handle { get; private set; }
 
         public void OnAccuracyChanged(Sensor sensor, [GeneratedEnum] SensorStatus accuracy)
         {

@@ -35,14 +35,15 @@ namespace Frontend
             Intent intent = new Intent(this, typeof (Frontend.Activities.StartActivity));
             intent.PutExtra(LpFrontend.FLAG_START_APPLICATION, true);
 
-            // The handler is attached on each resume. Each attachment removes itself after its
-            // first report.
+            // The handler is static, so it holds no activity, and is attached once however often a
+            // launcher resumes. It removes itself after its first report.
+            AndroidEnvironment.UnhandledExceptionRaiser -= AndroidEnvironmentOnUnhandledExceptionRaiser;
             AndroidEnvironment.UnhandledExceptionRaiser += AndroidEnvironmentOnUnhandledExceptionRaiser;
 
             StartActivity(intent);
         }
 
-        private void AndroidEnvironmentOnUnhandledExceptionRaiser(object sender, RaiseThrowableEventArgs raiseThrowableEventArgs)
+        private static void AndroidEnvironmentOnUnhandledExceptionRaiser(object sender, RaiseThrowableEventArgs raiseThrowableEventArgs)
         {
             // Detaching first means a second unhandled exception is not routed through this
             // handler again.

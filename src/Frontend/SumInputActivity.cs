@@ -194,7 +194,7 @@ namespace Frontend
                 }
             }
 
-            _inputSumView.SetTextSize (ComplexUnitType.Pt, _inputSumView.Text.Length > EdgeLength ? Resources.GetDimension (Resource.Dimension.sum_input_keyboard_text_size_small) : Resources.GetDimension (Resource.Dimension.sum_input_keyboard_text_size));
+            _inputSumView.SetTextSize (ComplexUnitType.Px, _inputSumView.Text.Length > EdgeLength ? Resources.GetDimension (Resource.Dimension.sum_input_keyboard_text_size_small) : Resources.GetDimension (Resource.Dimension.sum_input_keyboard_text_size));
         }
     }
 }

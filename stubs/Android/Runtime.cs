@@ -117,6 +117,15 @@ namespace Android.Runtime
 			return new IntPtr(type.MetadataToken);
 		}
 
+		/// <summary>Releases a class reference of FindClass; a handle that names no class fails as it would in JNI.</summary>
+		public static void DeleteGlobalRef(IntPtr jobject)
+		{
+			if (jobject != IntPtr.Zero)
+			{
+				typeof(JNIEnv).Module.ResolveType(jobject.ToInt32());
+			}
+		}
+
 		public static IntPtr GetMethodID(IntPtr kls, string name, string signature)
 		{
 			throw new Java.Lang.Throwable("java.lang.NoSuchMethodError: no method " + name + signature);

@@ -74,9 +74,10 @@ namespace Android.Hardware
 			return GetSensorList(type).FirstOrDefault();
 		}
 
+		/// <summary>A listener without a Java peer (zero handle) reaches Java as null and is refused, as a null sensor is.</summary>
 		public bool RegisterListener(ISensorEventListener listener, Sensor sensor, SensorDelay rateUs)
 		{
-			if (sensor == null)
+			if (sensor == null || listener.Handle == IntPtr.Zero)
 			{
 				return false;
 			}

@@ -83,13 +83,13 @@ namespace Frontend.Fragments
         {
             base.OnDismiss(dialog);
 
-            // _message is null here if OnCreate failed. OnMessageEndShowing can also run twice,
-            // once from the exit animation and once from the dismiss.
+            // _message is null here if OnCreate failed; a message answered through the exit
+            // animation has already been reported there.
             if (_open == this)
             {
                 _open = null;
             }
-            if (!_moved)
+            if (!_moved && _message != null && !_message.WasShown)
             {
                 LpBackend.Instance.OnMessageEndShowing(_message.Id);
             }

@@ -238,14 +238,14 @@ namespace BackendLibrary.Backend.TasksFolder
 			Engine.Instance.Model.PhoneConfirmation = response.PhoneConfirmation;
 
 			// Sorted before comparing so server ordering differences don't force a new server
-			// selection. An empty list makes index 0 below throw.
+			// selection. An empty list leaves no current server, and images are then not downloaded.
 			response.ImageServers.Sort(ImageServer.PriorityComparator);
 			bool mustSelectNewImageServer = Engine.CurrentImageServer == null
 											|| !Engine.Instance.Model.ImageServers.SequenceEqual(response.ImageServers);
 			Engine.Instance.Model.ImageServers = response.ImageServers;
 			if (mustSelectNewImageServer)
 			{
-				Engine.CurrentImageServer = Engine.Instance.Model.ImageServers[0];
+				Engine.CurrentImageServer = Engine.Instance.Model.ImageServers.FirstOrDefault();
 			}
 
 			// Features count only when nothing else already triggered a refresh.

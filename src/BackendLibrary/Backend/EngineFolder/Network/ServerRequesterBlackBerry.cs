@@ -36,24 +36,25 @@ namespace BackendLibrary.Backend.EngineFolder.Network
 			_request.Method 			 = "POST";
 			_request.Timeout 			 = 20000;
 			_request.ContentType 		 = "application/x-www-form-urlencoded; charset=UTF-8";
-            // This flag must be set before the request starts, so the wait loop below cannot miss
-            // a fast callback.
+            // These flags must be set before the request starts, so the wait loop below cannot miss
+            // a fast callback, nor a fast callback's result be reset.
             _isWaitingResponse 			 = true;
+			_responseReceived 			 = false;
 
 			// start to get stream for request
 			_request.BeginGetRequestStream(new AsyncCallback(StreamForPOSTRequestCreatedCallback), _request);
 
 			// waiting for response
-			_responseReceived = false;
-
 			// The loop guards against spurious wakeups, and every callback path ends with
-			// PulseAll.
+			// PulseAll. The request's Timeout does not apply to these asynchronous calls, so a wait
+			// that runs out aborts the request, which ends the pending callback with a failure.
 			lock (LockerForGettingResponse)
 			{
 				LpLogger.LOG_D("serverRequester is waiting for response");
 
 				while (_isWaitingResponse)
-					 System.Threading.Monitor.Wait(LockerForGettingResponse);
+					if (!System.Threading.Monitor.Wait(LockerForGettingResponse, _request.Timeout))
+						_request.Abort();
 			}
 
 			// The reply is read as UTF-8 text and converted back to bytes before it is decrypted.
@@ -73,9 +74,15 @@ namespace BackendLibrary.Backend.EngineFolder.Network
 
 				// write data to the stream
 				byte[] byteArray = Encoding.UTF8.GetBytes(Com.Google.LP.Util.Util.Encrypt(_xmlRequest));
-				postStream.Write(byteArray, 0, byteArray.Length);
-				postStream.Flush();
-				postStream.Close();
+				try
+				{
+					postStream.Write(byteArray, 0, byteArray.Length);
+					postStream.Flush();
+				}
+				finally
+				{
+					postStream.Close();
+				}
 
 				// get response
 				_request.BeginGetResponse(new AsyncCallback(POSTResponseFromServerReceivedCallback), _request);
@@ -112,11 +119,16 @@ namespace BackendLibrary.Backend.EngineFolder.Network
 					return;
 				}
 
-				// read data from response stream
-				_postResponse = new StreamReader(httpWebResponse.GetResponseStream()).ReadToEnd();
-
-				// close response
-				httpWebResponse.Close();
+				try
+				{
+					// read data from response stream
+					_postResponse = new StreamReader(httpWebResponse.GetResponseStream()).ReadToEnd();
+				}
+				finally
+				{
+					// close response, which closes its stream under the reader
+					httpWebResponse.Close();
+				}
 
 				_responseReceived = true;
 			}
