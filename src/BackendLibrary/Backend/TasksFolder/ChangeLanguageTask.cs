@@ -31,14 +31,14 @@ namespace BackendLibrary.Backend.TasksFolder
 		public override void ExecuteTask()
 		{
 			var request = new ChangeLanguageRequest ();
-			var requestJson = request.GenerateRequestAndCatchExceptions ();
-			if (string.IsNullOrWhiteSpace (requestJson))
+			var requestXml = request.GenerateRequestAndCatchExceptions ();
+			if (string.IsNullOrWhiteSpace (requestXml))
 			{
 				throw new LpEmptyRequestException ();
 			}
 
 			// Blocks on .Result; this task's thread waits for the server reply.
-			var response = ServerRequester.SendPostRequest (requestJson, ChangeLanguageRequest.GetMethodName ())
+			var response = ServerRequester.SendPostRequest (requestXml, ChangeLanguageRequest.GetMethodName ())
 			                              .Result;
 			if (response == null)
 			{

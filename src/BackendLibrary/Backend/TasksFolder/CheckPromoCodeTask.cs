@@ -33,13 +33,13 @@ namespace BackendLibrary.Backend.TasksFolder
 		public override void ExecuteTask()
 		{
 			var request = new CheckPromoCodeRequest ();
-			var requestJson = request.GenerateRequestAndCatchExceptions ();
-			if (string.IsNullOrWhiteSpace (requestJson))
+			var requestXml = request.GenerateRequestAndCatchExceptions ();
+			if (string.IsNullOrWhiteSpace (requestXml))
 			{
 				throw new LpEmptyRequestException ();
 			}
 
-			var response = ServerRequester.SendPostRequest (requestJson, CheckPromoCodeRequest.GetMethodName ())
+			var response = ServerRequester.SendPostRequest (requestXml, CheckPromoCodeRequest.GetMethodName ())
 			                              .Result;
 			if (response == null)
 			{

@@ -25,13 +25,13 @@ namespace BackendLibrary.Backend.TasksFolder
 		public override void ExecuteTask()
 		{
 			var request = new GetCitiesRequest ();
-			var requestJson = request.GenerateRequestAndCatchExceptions ();
-			if (string.IsNullOrWhiteSpace (requestJson))
+			var requestXml = request.GenerateRequestAndCatchExceptions ();
+			if (string.IsNullOrWhiteSpace (requestXml))
 			{
 				throw new LpEmptyRequestException ();
 			}
 
-			var response = ServerRequester.SendPostRequest (requestJson, GetCitiesRequest.GetMethodName ())
+			var response = ServerRequester.SendPostRequest (requestXml, GetCitiesRequest.GetMethodName ())
 			                              .Result;
 			if (response == null)
 			{

@@ -24,13 +24,13 @@ namespace BackendLibrary.Backend.TasksFolder
 		public override void ExecuteTask()
 		{
 			var request = new GetLanguagesRequest ();
-			var requestJson = request.GenerateRequestAndCatchExceptions ();
-			if (string.IsNullOrWhiteSpace (requestJson))
+			var requestXml = request.GenerateRequestAndCatchExceptions ();
+			if (string.IsNullOrWhiteSpace (requestXml))
 			{
 				throw new LpEmptyRequestException ();
 			}
 
-			var response = ServerRequester.SendPostRequest (requestJson, GetLanguagesRequest.GetMethodName ())
+			var response = ServerRequester.SendPostRequest (requestXml, GetLanguagesRequest.GetMethodName ())
 			                              .Result;
 			if (response == null)
 			{

@@ -22,13 +22,13 @@ namespace BackendLibrary.Backend.TasksFolder
 		public override void ExecuteTask()
 		{
 			var request = new GenerateInviteFriendPromoCodeRequest ();
-			var requestJson = request.GenerateRequestAndCatchExceptions ();
-			if (string.IsNullOrWhiteSpace (requestJson))
+			var requestXml = request.GenerateRequestAndCatchExceptions ();
+			if (string.IsNullOrWhiteSpace (requestXml))
 			{
 				throw new LpEmptyRequestException ();
 			}
 
-			var response = ServerRequester.SendPostRequest (requestJson, GenerateInviteFriendPromoCodeRequest.GetMethodName ()).Result;
+			var response = ServerRequester.SendPostRequest (requestXml, GenerateInviteFriendPromoCodeRequest.GetMethodName ()).Result;
 			if (response == null)
 			{
 				throw new LpNoResponseException ();

@@ -31,13 +31,13 @@ namespace BackendLibrary.Backend.TasksFolder
 		public override void ExecuteTask()
 		{
 			var request = new GetBest2PayTokenRequest ();
-			var requestJson = request.GenerateRequestAndCatchExceptions ();
-			if (string.IsNullOrWhiteSpace (requestJson))
+			var requestXml = request.GenerateRequestAndCatchExceptions ();
+			if (string.IsNullOrWhiteSpace (requestXml))
 			{
 				throw new LpEmptyRequestException ();
 			}
 
-			var response = ServerRequester.SendPostRequest (requestJson, GetBest2PayTokenRequest.GetMethodName ())
+			var response = ServerRequester.SendPostRequest (requestXml, GetBest2PayTokenRequest.GetMethodName ())
 			                              .Result;
 			if (response == null)
 			{

@@ -25,13 +25,13 @@ namespace BackendLibrary.Backend.TasksFolder
 		public override void ExecuteTask()
 		{
 			var request = new GetI18NRequest ();
-			var requestJson = request.GenerateRequestAndCatchExceptions ();
-			if (string.IsNullOrWhiteSpace (requestJson))
+			var requestXml = request.GenerateRequestAndCatchExceptions ();
+			if (string.IsNullOrWhiteSpace (requestXml))
 			{
 				throw new LpEmptyRequestException ();
 			}
 
-			var response = ServerRequester.SendPostRequest (requestJson, GetI18NRequest.GetMethodName ()).Result;
+			var response = ServerRequester.SendPostRequest (requestXml, GetI18NRequest.GetMethodName ()).Result;
 			if (response == null)
 			{
 				throw new LpNoResponseException ();

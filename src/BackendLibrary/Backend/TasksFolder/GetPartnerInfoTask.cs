@@ -21,13 +21,13 @@ namespace BackendLibrary.Backend.TasksFolder
 		public override void ExecuteTask()
 		{
 			var request = new GetPartnerInfoRequest ();
-			string requestJson = request.GenerateRequestAndCatchExceptions ();
-			if (string.IsNullOrWhiteSpace (requestJson))
+			string requestXml = request.GenerateRequestAndCatchExceptions ();
+			if (string.IsNullOrWhiteSpace (requestXml))
 			{
 				throw new LpEmptyRequestException ();
 			}
 
-            var response = ServerRequester.SendPostRequest (requestJson, GetPartnerInfoRequest.GetMethodName ()).Result;
+            var response = ServerRequester.SendPostRequest (requestXml, GetPartnerInfoRequest.GetMethodName ()).Result;
 			if (response == null)
 			{
 				throw new LpNoResponseException ();

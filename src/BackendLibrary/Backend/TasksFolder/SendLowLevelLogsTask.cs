@@ -41,16 +41,16 @@ namespace BackendLibrary.Backend.TasksFolder
 				LogRequest request = new LogRequest (logs, null,
 													 Engine.Instance.Model.ClientId);
 
-				var requestJson = request.GenerateRequestAndCatchExceptions();
+				var requestXml = request.GenerateRequestAndCatchExceptions();
 
 				// A failed request build stops the whole upload; the box stays cached for a later
 				// attempt.
-				if (string.IsNullOrWhiteSpace(requestJson))
+				if (string.IsNullOrWhiteSpace(requestXml))
 				{
 					return;
 				}
 
-                var response = ServerRequester.SendPostRequest(requestJson,
+                var response = ServerRequester.SendPostRequest(requestXml,
                                                                LogRequest.GetMethodName())
                                                .Result;
 

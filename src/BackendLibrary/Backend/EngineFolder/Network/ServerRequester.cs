@@ -203,7 +203,7 @@ namespace BackendLibrary.Backend.EngineFolder.Network
 		{
             Response resp = null;
 
-            string jsonResp = null;
+            string xmlResponse = null;
 
             // The IP-based URL is used when UseIpAddress is set; both variants come from the same
             // server entry.
@@ -212,24 +212,24 @@ namespace BackendLibrary.Backend.EngineFolder.Network
             Server.GetServerByUrl(Engine.Instance.PersistenceFields.ServerUrl).UrlPost;
 
 			if (LpBackend.Instance.IsBlackBerry())
-				jsonResp = ServerRequesterBlackBerry.SendPOSTRequest(postUrl + "/" + type, request);
+				xmlResponse = ServerRequesterBlackBerry.SendPOSTRequest(postUrl + "/" + type, request);
 			else
-                jsonResp = (await DoRequestAndGetResponce(postUrl + "/" + type, Method.POST, request, 50000)) as string;
+                xmlResponse = (await DoRequestAndGetResponce(postUrl + "/" + type, Method.POST, request, 50000)) as string;
             
             // An empty reply and a null reply are treated the same way.
-            if (string.IsNullOrEmpty(jsonResp))
+            if (string.IsNullOrEmpty(xmlResponse))
                 throw new LpNoResponseException();
 
             // HTML is treated as a captive portal only on Wi-Fi; on mobile data it goes on to the
             // XML parsing below and will probably fail there.
-            if (IsHtmlDocumentForPOST(jsonResp.ToLower()) && LpBackend.Instance.PlatformConfiguration.IsConnectedViaWiFi())
+            if (IsHtmlDocumentForPOST(xmlResponse.ToLower()) && LpBackend.Instance.PlatformConfiguration.IsConnectedViaWiFi())
                 throw new LpWiFiCaptivePortalException("Html response for POST and connected via WiFi");
 
             // The network state is marked normal only after the HTML check has passed.
             Engine.NetworkState = NetworkState.NormalConnection;
 
             // Throws if the reply is not well-formed XML.
-            XDocument xdoc = XDocument.Load(new StringReader(jsonResp));
+            XDocument xdoc = XDocument.Load(new StringReader(xmlResponse));
 
             if (xdoc.Root != null)
             {
@@ -244,69 +244,69 @@ namespace BackendLibrary.Backend.EngineFolder.Network
                     switch (responseType)
                     {
                         case "register":
-							resp = new RegisterResponseParser(jsonResp).Parse();
+							resp = new RegisterResponseParser(xmlResponse).Parse();
                             break;
                         case "get-languages":
-							resp = new GetLanguagesResponseParser(jsonResp).Parse();
+							resp = new GetLanguagesResponseParser(xmlResponse).Parse();
                             break;
                         case "get-i18n":
-							resp = new GetI18NResponseParser(jsonResp).Parse();
+							resp = new GetI18NResponseParser(xmlResponse).Parse();
                             break;
                         case "get-cities":
-							resp = new GetCitiesResponseParser(jsonResp).Parse();
+							resp = new GetCitiesResponseParser(xmlResponse).Parse();
                             break;
 						case "get-partner-info":
-							resp = new GetPartnerInfoResponseParser(jsonResp).Parse();
+							resp = new GetPartnerInfoResponseParser(xmlResponse).Parse();
 							break;
                         case "change-city":
-							resp = new ChangeCityResponseParser(jsonResp).Parse();
+							resp = new ChangeCityResponseParser(xmlResponse).Parse();
                             break;
                         case "change-language":
-							resp = new ChangeLanguageResponseParser(jsonResp).Parse();
+							resp = new ChangeLanguageResponseParser(xmlResponse).Parse();
                             break;
                         case "sync":
-							resp = new SyncResponseParser(jsonResp).Parse();
+							resp = new SyncResponseParser(xmlResponse).Parse();
                             break;
                         case "log":
-							resp = new LogResponseParser(jsonResp).Parse();
+							resp = new LogResponseParser(xmlResponse).Parse();
                             break;
                         case "sync-menu":
-							resp = new SyncMenuResponseParser(jsonResp).Parse();
+							resp = new SyncMenuResponseParser(xmlResponse).Parse();
                             break;
                         case "add-delivery-order":
-                            resp = new AddDeliveryOrderResponseParser(jsonResp).Parse();
+                            resp = new AddDeliveryOrderResponseParser(xmlResponse).Parse();
                             break;
                         // Server errors come back as a normal parsed Response, not as an
                         // exception.
                         case "error":
-                            resp = new ErrorResponseParser(jsonResp).Parse();
+                            resp = new ErrorResponseParser(xmlResponse).Parse();
                             break;
 						case "check-promo-code":
-							resp = new CheckPromoCodeResponseParser(jsonResp).Parse();
+							resp = new CheckPromoCodeResponseParser(xmlResponse).Parse();
 							break;
 						case "generate-invite-friend-promo-code":
-							resp = new GenerateInviteFriendPromoCodeResponseParser(jsonResp).Parse();
+							resp = new GenerateInviteFriendPromoCodeResponseParser(xmlResponse).Parse();
 							break;
 						case "get-best2pay-token":
-                            resp = new GetBest2PayTokenResponseParser(jsonResp).Parse();
+                            resp = new GetBest2PayTokenResponseParser(xmlResponse).Parse();
 							break;
 						case "submit-form":
-							resp = new SubmitFormResponseParser(jsonResp).Parse();
+							resp = new SubmitFormResponseParser(xmlResponse).Parse();
 							break;
                         case "restore-account":
-                            resp = new RestorePointsResponseParser(jsonResp).Parse();
+                            resp = new RestorePointsResponseParser(xmlResponse).Parse();
                             break;
                         case "request-phone-confirmation-sms-code":
-                            resp = new PhoneConfirmationGetSmsCodeResponseParser(jsonResp).Parse();
+                            resp = new PhoneConfirmationGetSmsCodeResponseParser(xmlResponse).Parse();
                             break;
                         case "confirm-phone":
-                            resp = new ConfirmPhoneResponseParser(jsonResp).Parse();
+                            resp = new ConfirmPhoneResponseParser(xmlResponse).Parse();
                             break;
                         case "get-personal-url-token":
-                            resp = new GetPersonalUrlTokenResponseParser(jsonResp).Parse();
+                            resp = new GetPersonalUrlTokenResponseParser(xmlResponse).Parse();
                             break;
                         default:
-                            throw new LpUnexpectedResponseException("Unexpected response: " + jsonResp);
+                            throw new LpUnexpectedResponseException("Unexpected response: " + xmlResponse);
                     }
                 }
             }
