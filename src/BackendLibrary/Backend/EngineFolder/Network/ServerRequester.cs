@@ -65,8 +65,7 @@ namespace BackendLibrary.Backend.EngineFolder.Network
                         // This static field is shared by every caller and is never set back to OK
                         // here, so it holds the last failing status.
                         CurrentStatusCode = response.StatusCode;
-                        var smt = response.StatusCode;
-                        if (smt == HttpStatusCode.BadRequest || smt == HttpStatusCode.InternalServerError)
+                        if (response.StatusCode == HttpStatusCode.BadRequest || response.StatusCode == HttpStatusCode.InternalServerError)
                             LpLogger.LOG_E("Error status code from server: " + response.StatusCode);
                         else
                             LpLogger.LOG_W("Error status code from server: " + response.StatusCode);
@@ -131,11 +130,11 @@ namespace BackendLibrary.Backend.EngineFolder.Network
                         throw new LpNoResponseException("NameResolutionFailure", e);
 
 					case WebExceptionStatus.ProtocolError:
-						var respTest = e.Response as HttpWebResponse;
+						var httpResponse = e.Response as HttpWebResponse;
 
-						if (respTest != null)
+						if (httpResponse != null)
 						{
-							switch (respTest.StatusCode)
+							switch (httpResponse.StatusCode)
 							{
 								case HttpStatusCode.InternalServerError:
 									LpLogger.LOG_E("Http response status 500");
@@ -364,8 +363,7 @@ namespace BackendLibrary.Backend.EngineFolder.Network
 
             // The two byte values are joined with nothing between them; for example, 1 and 23 log
             // as "123".
-            string test = "(bytes: " + bytes[0] + bytes[1] + ")";
-            LpLogger.LOG_W("Following bytes are not from image (png or jpg): " + test);
+            LpLogger.LOG_W("Following bytes are not from image (png or jpg): (bytes: " + bytes[0] + bytes[1] + ")");
             return false;
         }
 
