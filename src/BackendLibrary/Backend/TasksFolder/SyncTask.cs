@@ -253,9 +253,7 @@ namespace BackendLibrary.Backend.TasksFolder
 			{
 				return anyFeaturesChanged;
 			}
-			{
-				return true;
-			}
+			return true;
 		}
 
 		private static void ApplyMessages(SyncResponse response, Model model)
