@@ -14,7 +14,7 @@ namespace BackendLibrary.Backend.TasksFolder
 	{
 		public LoadImagesOnLoadingScreenTask(System.Action successContinuationAction = null,
 		                                     System.Action failContinuationAction = null) : base(
-			"LoadModelFromCacheTask", true, successContinuationAction,
+			"LoadImagesOnLoadingScreenTask", true, successContinuationAction,
 			failContinuationAction)
 		{
 		}
