@@ -644,12 +644,11 @@ namespace BackendLibrary.Backend.Utils.Messages
                 // preselected; with no saved selection the first entry is preselected.
                 selectionIndex = selectionList.IndexOf(selectedCity.Name);
             }
-            ApplicationMessage message;
-            message = new ApplicationMessage(MessageLogicType.SelectCity, text, positiveButtonText,
-                                             () =>
-                                             {
-                                             }, negativeButtonClick, negativeText: negativeButtonText,
-                                             selectionList: selectionList, selectionIndex: selectionIndex);
+            var message = new ApplicationMessage(MessageLogicType.SelectCity, text, positiveButtonText,
+                                                 () =>
+                                                 {
+                                                 }, negativeButtonClick, negativeText: negativeButtonText,
+                                                 selectionList: selectionList, selectionIndex: selectionIndex);
             message.PositiveButtonCallback = delegate
                                              {
                                                  string answer =
@@ -684,8 +683,8 @@ namespace BackendLibrary.Backend.Utils.Messages
                                                    string positiveButtonText,
                                                    string negativeButtonText, NegativeButtonClick negativeButtonClick)
         {
-            var selectionList = languages.Select(city => city.Name).ToList();
-            Language selectedLanguage = languages.FirstOrDefault(city => city.Id == Engine.Instance.Model.SelectedLanguageId);
+            var selectionList = languages.Select(language => language.Name).ToList();
+            Language selectedLanguage = languages.FirstOrDefault(language => language.Id == Engine.Instance.Model.SelectedLanguageId);
             int selectionIndex = 0;
             if (selectedLanguage != null)
             {
@@ -693,12 +692,11 @@ namespace BackendLibrary.Backend.Utils.Messages
                 // saved language the first entry is preselected.
                 selectionIndex = selectionList.IndexOf(selectedLanguage.Name);
             }
-            ApplicationMessage message;
-            message = new ApplicationMessage(MessageLogicType.SelectLanguage, text, positiveButtonText,
-                                             () =>
-                                             {
-                                             }, negativeButtonClick, negativeText: negativeButtonText,
-                                             selectionList: selectionList, selectionIndex: selectionIndex);
+            var message = new ApplicationMessage(MessageLogicType.SelectLanguage, text, positiveButtonText,
+                                                 () =>
+                                                 {
+                                                 }, negativeButtonClick, negativeText: negativeButtonText,
+                                                 selectionList: selectionList, selectionIndex: selectionIndex);
             message.PositiveButtonCallback = delegate
                                              {
                                                  string answer =
@@ -707,7 +705,7 @@ namespace BackendLibrary.Backend.Utils.Messages
                                                  // Stays -1 when no language name matches the
                                                  // selector answer.
                                                  int languageId = -1;
-                                                 foreach (Language language in languages.Where(city => city.Name == answer))
+                                                 foreach (Language language in languages.Where(language => language.Name == answer))
                                                  {
                                                      languageId = language.Id;
                                                      break;
