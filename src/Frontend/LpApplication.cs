@@ -37,7 +37,7 @@ namespace Frontend
             try
             {
                 // API level 9 is the lowest the social kit is started on; older devices skip it.
-                if ((int)Android.OS.Build.VERSION.SdkInt >= 9)
+                if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Gingerbread)
                 {
                     Xamarin.Facebook.FacebookSdk.SdkInitialize(this.ApplicationContext);
                 }

@@ -143,8 +143,7 @@ namespace Frontend
                 Context context = LpFrontend.Context;
                 // An empty string stands for an unavailable MAC address, unlike DeviceId, which
                 // uses "0".
-                String mac = (((WifiManager)context.GetSystemService(Context.WifiService)).ConnectionInfo.MacAddress ?? "");
-                return mac;
+                return ((WifiManager)context.GetSystemService(Context.WifiService)).ConnectionInfo.MacAddress ?? "";
             }
         }
 
@@ -154,8 +153,7 @@ namespace Frontend
             get
             {
                 Context context = LpFrontend.Context;
-                String simId = ((TelephonyManager)context.GetSystemService(Context.TelephonyService)).SimSerialNumber ?? "";
-                return simId;
+                return ((TelephonyManager)context.GetSystemService(Context.TelephonyService)).SimSerialNumber ?? "";
             }
         }
 
@@ -241,7 +239,7 @@ namespace Frontend
             try
             {
                 // Both branches need a host and a port to report a proxy.
-                if ((int)Build.VERSION.SdkInt < 14)
+                if (Build.VERSION.SdkInt < BuildVersionCodes.IceCreamSandwich)
                 {
                     if (!string.IsNullOrWhiteSpace(Proxy.GetHost(Android.App.Application.Context)) &&
                         Proxy.GetPort(Android.App.Application.Context) > 0)

@@ -111,7 +111,7 @@ namespace Frontend
             // The keypad background is used only when its bitmap is taller than 2 px. Otherwise
             // the fallback drawable is used.
             BitmapDrawable backgroundTest =
-                (BitmapDrawable)Resources.GetDrawable(Resource.Drawable.table_keyboard,null) as BitmapDrawable;
+                (BitmapDrawable)Resources.GetDrawable(Resource.Drawable.table_keyboard,null);
             ViewGroup topLayout = FindViewById<ViewGroup>(Resource.Id.topLayoutSumInput);
             topLayout.SetBackgroundResource(backgroundTest.Bitmap.Height > 2 ? Resource.Drawable.table_keyboard : Resource.Drawable.FonWithPhone);
 

@@ -25,6 +25,8 @@ namespace Android.OS
 
 	public enum BuildVersionCodes
 	{
+		Gingerbread = 9,
+		IceCreamSandwich = 14,
 		Kitkat = 19,
 		Lollipop = 21,
 		M = 23,
